@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ChangeVolumeLevels : MonoBehaviour
+{
+	public Slider thisSlider;
+
+	public float masterVolume;
+
+	public void SetVolume(string whatValue)
+	{
+		float volumeValue = thisSlider.value;
+
+		masterVolume = thisSlider.value;
+
+		AkSoundEngine.SetRTPCValue("MasterVolume", masterVolume);
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class DisableCollider : MonoBehaviour
+{
+    public void VanishIntoTheNight()
+    {
+        GetComponent<Collider>().enabled = false;
+    }
+}

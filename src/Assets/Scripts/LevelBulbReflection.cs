@@ -1,0 +1,8 @@
+using UnityEngine;
+public class LevelBulbReflection : MonoBehaviour
+{
+	void LateUpdate()
+	{
+		transform.rotation = Quaternion.identity;
+	}
+}

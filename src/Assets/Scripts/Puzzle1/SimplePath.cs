@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SimplePath : Spline
+{
+    protected override void Enable()
+    {
+        
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class MeasureDist : MonoBehaviour {
+
+	void Start() {
+		
+	}
+
+	void Update() {
+		
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StandaloneQuitOnEscapeKeyDown : MonoBehaviour
+{
+    void Update()
+    {
+    }
+}

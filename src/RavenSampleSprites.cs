@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[CreateAssetMenu]
+public class RavenSampleSprites : ScriptableObject
+{
+	public Sprite[] source;
+	public Sprite[] sample;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class NoScreenSleep : MonoBehaviour
+{
+	private void OnEnable()
+	{
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
+	}
+}

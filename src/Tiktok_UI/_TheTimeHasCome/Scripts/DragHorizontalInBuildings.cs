@@ -1,0 +1,236 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class DragHorizontalInBuildings : MonoBehaviour, IForbidSwiping
+{
+    private float yPos;
+    private bool _mouseState;
+    private GameObject target;
+    public Vector3 screenSpace;
+    public Vector3 offset;
+    public float open;
+    private float posY;
+    private Vector3 previousPos;
+    private Vector3 oldFingerPos;
+    private Vector3 mouseDownPosition;
+
+    private float percentageVal;
+    private float percentageValNew;
+    public string eventWwiseStart;
+    public string eventWWiseStop;
+
+    public float min;
+    public float max;
+
+    public float opening;
+    private bool sound;
+
+    private bool isActive;
+    private bool SwipingForbidden;
+    private bool CamSwipeStarted;
+
+    private Collider coll;
+
+    public float duration = 0.2f; // Time in seconds
+    private Vector3 fromAnchor;
+    private Vector3 toAnchor;
+
+    // Use this for initialization
+    void Start()
+    {
+        posY = transform.position.y;
+    }
+
+    void OnEnable()
+    {
+        coll = GetComponent<Collider>();
+        Controll.onTappedCollider += onTappedCollider;
+        Controll.onSwipeStart += ControllOnOnSwipeStart;
+        fromAnchor = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+        toAnchor = new Vector3(transform.position.x - 0.2f, transform.position.y, transform.position.z);
+    }
+
+    private void ControllOnOnSwipeStart(Vector2 fingerpos, Vector2 startpos)
+    {
+        if (!SwipingForbidden) return;
+        CamSwipeStarted = true;
+    }
+
+    void OnDisable()
+    {
+        Controll.onTappedCollider -= onTappedCollider;
+        Controll.onSwipeStart -= ControllOnOnSwipeStart;
+    }
+
+    private void onTappedCollider(Collider collider, bool tapStart)
+    {
+        if (isActive || !tapStart) return;
+
+        if (coll != collider) return;
+
+        Singleton<AudioManager>.Instance.TriggerEvent(SisterSet.Amalie ? "intr_press_ama" : "intr_press_lar", gameObject);
+        Singleton<AudioManager>.Instance.TriggerEvent(eventWwiseStart, gameObject);
+        sound = true;
+        screenSpace = Camera.main.WorldToScreenPoint(transform.position);
+        offset = transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, posY, screenSpace.z));
+        isActive = true;
+
+        mouseDownPosition = Input.mousePosition;
+
+        oldFingerPos = Input.mousePosition;
+    }
+
+    void Update()
+    {
+        percentageVal = (transform.position - previousPos).magnitude / Time.deltaTime;
+        previousPos = transform.position;
+
+        if (Input.GetMouseButton(0) && isActive)
+        {
+            var fingerPos = Input.mousePosition;
+
+            oldFingerPos = fingerPos;
+
+            Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, posY, screenSpace.z);
+
+            Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
+
+            transform.position = curPosition;
+
+            Vector3 temPos = transform.position;
+            temPos.x = Mathf.Clamp(temPos.x, min, max);
+            temPos.y = posY;
+
+            transform.position = temPos;
+
+            opening = 1 - Mathf.InverseLerp(min, max, transform.position.x);
+
+            if (percentageVal == 0)
+            {
+                percentageValNew = 0f;
+            }
+
+            if (percentageVal > 0 && percentageVal < 2)
+            {
+                percentageValNew = 0f;
+            }
+
+            if (percentageVal > 2 && percentageVal < 10)
+            {
+                percentageValNew = 0.5f;
+            }
+
+            if (percentageVal > 10 && percentageVal < 20)
+            {
+                percentageValNew = 0.5f;
+            }
+
+            if (percentageVal > 20 && percentageVal < 30)
+            {
+                percentageValNew = 0.6f;
+            }
+
+            if (percentageVal > 30 && percentageVal < 40)
+            {
+                percentageValNew = 0.7f;
+            }
+
+            if (percentageVal > 40 && percentageVal < 50)
+            {
+                percentageValNew = 0.7f;
+            }
+
+            if (percentageVal > 50 && percentageVal < 60)
+            {
+                percentageValNew = 0.7f;
+            }
+
+            if (percentageVal > 60 && percentageVal < 70)
+            {
+                percentageValNew = 0.8f;
+            }
+
+            if (percentageVal > 70 && percentageVal < 80)
+            {
+                percentageValNew = 0.8f;
+            }
+
+            if (percentageVal > 80 && percentageVal < 90)
+            {
+                percentageValNew = 0.9f;
+            }
+
+            if (percentageVal > 90 && percentageVal < 100)
+            {
+                percentageValNew = 0.9f;
+            }
+
+            if (percentageVal > 100)
+            {
+                percentageValNew = 1f;
+            }
+
+            Singleton<AudioManager>.Instance.SetRTPC("percentage", percentageValNew, gameObject);
+
+            if (!SwipingForbidden)
+            {
+                if (QuameVioMath.PixelToMillimeter(Mathf.Abs(mouseDownPosition.x - fingerPos.x)) > 3)
+                {
+                    SwipingForbidden = true;
+                }
+            }
+        }
+
+        if (Input.GetMouseButtonUp(0) || Controll.SwipedALot)
+        {
+            if (isActive)
+            {
+                fromAnchor = new Vector3(transform.position.x, transform.position.y, transform.position.z);
+                toAnchor = new Vector3(transform.position.x - 0.2f, transform.position.y, transform.position.z);
+
+                SwipingForbidden = false;
+
+                if (QuameVioMath.PixelToMillimeter(Vector3.Distance(mouseDownPosition, Input.mousePosition)) < 3)
+                {
+                    Singleton<AudioManager>.Instance.TriggerEvent(SisterSet.Amalie ? "intr_press_ama" : "intr_press_lar", gameObject);
+                    StartCoroutine(ThereAndBackAgain(fromAnchor, toAnchor));
+                }
+
+                Singleton<AudioManager>.Instance.TriggerEvent(eventWWiseStop, gameObject);
+                Singleton<AudioManager>.Instance.TriggerEvent(SisterSet.Amalie ? "intr_release_ama" : "intr_release_lar", gameObject);
+                sound = false;
+                isActive = false;
+            }
+        }
+
+        if (sound == false)
+        {
+            Singleton<AudioManager>.Instance.SetRTPC("percentage", 0, gameObject);
+            Singleton<AudioManager>.Instance.TriggerEvent(eventWWiseStop, gameObject);
+            sound = true;
+        }
+
+    }
+    IEnumerator ThereAndBackAgain(Vector3 startPos, Vector3 endPos)
+    {
+        float i = 0;
+        float rate = 1 / duration;
+        bool back = false; //to convert to and from
+        while (true)
+        {
+            yield return null;
+            i += back ? -Time.deltaTime : Time.deltaTime;
+            rate = i / duration;
+            if (i > duration) back = true; //it has flipped
+            if (back && rate <= 0)
+            {
+                break;
+            }
+
+            transform.position = Vector3.Lerp(startPos, endPos, rate);
+        }
+    }
+
+    public bool SwipingIsForbidden => SwipingForbidden;
+}

@@ -1,0 +1,83 @@
+using System.Collections;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+
+public class FadeToBlack : MonoBehaviour
+{
+    public SpriteRenderer sprite;
+    public SceneChanger sceneChanger;
+    public Color spriteColor = Color.black;
+
+    // fade in - out
+    public float fadeInTime = 3.0f;
+    public float fadeOutTime = 3.0f;
+    public float delayToFadeOut = 5;
+    public float delayToFadeIn = 5;
+
+    private void Awake()
+    {
+        DontDestroyOnLoad(transform.gameObject);
+    }
+
+    private void Start()
+    {
+        float temp = new float();
+        temp = 0;
+        spriteColor.a = temp;
+        sprite.color = spriteColor;
+    }
+
+    public void HelloLoadingScreen()
+    {
+        StartCoroutine(FadeIn());
+    }
+
+    public void GoodbyeLoadingScreen()
+    {
+        StartCoroutine(FadeOut());
+    }
+
+    public IEnumerator FadeIn()
+    {
+        float fade = 0.0f;
+        while (true)
+        {
+            float startTime = Time.time;
+            
+            while (fade < 1.0f)
+            {
+                fade = Mathf.Lerp(0.0f, 1.0f, (Time.time - startTime) / fadeInTime);
+                spriteColor.a = fade;
+                sprite.color = spriteColor;
+                yield return null;
+            }
+            
+            fade = 1.0f;
+            spriteColor.a = fade;
+            sprite.color = spriteColor;
+            yield return sceneChanger.SceneLoader();
+        }
+    }
+
+    public IEnumerator FadeOut()
+    {
+        float fade = 1.0f;
+        while (true)
+        {
+            float startTime = Time.time;
+
+            while (fade > 0.0f)
+            {
+                fade = Mathf.Lerp(1.0f, 0.0f, (Time.time - startTime) / fadeOutTime);
+                spriteColor.a = fade;
+                sprite.color = spriteColor;
+                yield return null;
+            }
+            fade = 0f;
+            spriteColor.a = fade;
+            sprite.color = spriteColor;
+            yield break;
+        }
+    }
+}
