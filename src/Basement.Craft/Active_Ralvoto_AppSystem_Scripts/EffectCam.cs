@@ -11,7 +11,7 @@ public class EffectCam : QuameVioSingleton<EffectCam>
     public FXAA fxaa;
 
     public Vector3 Scale { get { return new Vector3(cam.orthographicSize * cam.aspect, cam.orthographicSize, 0); } }
-    public Vector3 GetPosition(Vector2 viewPos, float depth) { return -Scale + new Vector3(Scale.x * viewPos.x * 2, Scale.y * viewPos.y * 2, depth); }
+    public Vector3 GetPosition(Vector2 viewPos, float depth = 0) { return -Scale + new Vector3(Scale.x * viewPos.x * 2, Scale.y * viewPos.y * 2, depth); }
 
     public static void SetGradientColor(Color color)
     {

@@ -11,6 +11,8 @@ public class AnimateFootSteps : MonoBehaviour
         StartCoroutine(FadeIn());
     }
 
+    public void SetLerp(float lerp) => SetLerp(lerp, lerp);
+
     public void SetLerp(float textLerp, float visibility)
     {
         if (text.BlockedChars > 0 && text.BlockedChars == text.meshText.charCount)

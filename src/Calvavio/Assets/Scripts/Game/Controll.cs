@@ -28,7 +28,7 @@ public class Controll : QuameVioSingleton<Controll>
     enum BlockType { None, Both, Horizontal, Vertical }
 
     private bool FingerMovedEnough => Vector2.Distance(Input.mousePosition, startPos) / PixelPerMillimeter > swipeActivationMillimeter;
-    public static bool FingerMoved(Vector3 startPos, float triggerDist) => Vector3.Distance(startPos, Input.mousePosition) >= triggerDist;
+    public static bool FingerMoved(Vector3 startPos, float triggerDist = 15f) => Vector3.Distance(startPos, Input.mousePosition) >= triggerDist;
 
     [Space(10)]
     public bool swiping;

@@ -1,0 +1,1 @@
+public enum DoorIdentifier { Calendar, PostBoxA, PostBoxB, PostBoxC }

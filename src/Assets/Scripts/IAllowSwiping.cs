@@ -1,0 +1,4 @@
+public interface IAllowSwiping
+{
+    bool CanSwipe();
+}

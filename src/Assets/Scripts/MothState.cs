@@ -1,0 +1,1 @@
+public enum MothState { Flight, OnBulb, Crazy, OnTap }

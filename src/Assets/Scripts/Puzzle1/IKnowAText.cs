@@ -1,0 +1,5 @@
+public interface IKnowAText
+{
+    MeshText MeshText { get; }
+    int BlockedChars { set; }
+}

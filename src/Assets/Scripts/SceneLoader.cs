@@ -1,0 +1,9 @@
+namespace SceneLoader.From
+{
+    static class Marker { }
+}
+
+namespace SceneLoader.To
+{
+    static class Marker { }
+}

@@ -1,0 +1,4 @@
+public interface IForbidSwiping
+{
+    bool SwipingIsForbidden { get; }
+}

@@ -1,0 +1,5 @@
+// Switch for debug drawing.
+public static class DRAW
+{
+    public static bool Enabled;
+}

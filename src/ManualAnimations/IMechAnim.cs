@@ -1,0 +1,4 @@
+public interface IMechAnim
+{
+	void EnableAnim(bool active);
+}

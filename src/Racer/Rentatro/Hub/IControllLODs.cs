@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IControllLODs
+{
+    int GetLODLevel(Vector3 pos);
+}

@@ -1,0 +1,292 @@
+// Stand-in for UnityEngine's object model: Object, Component, Behaviour, MonoBehaviour, ScriptableObject.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+
+    public class Object
+    {
+        static int nextId;
+        int id = ++nextId;
+        internal bool destroyed;
+        internal bool dontDestroy;
+        public string name { get; set; } = "";
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() { return id; }
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+        public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
+        public override int GetHashCode() { return id; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = a is null || a.destroyed, bn = b is null || b.destroyed;
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public static implicit operator bool(Object o) { return o != null; }
+
+        public static T Instantiate<T>(T original) where T : Object { return (T)Clone(original, null, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Clone(original, parent, false, null, null); }
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object { return (T)Clone(original, parent, worldPositionStays, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Clone(original, null, true, position, rotation); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Clone(original, parent, true, position, rotation); }
+        public static Object Instantiate(Object original) { return Clone(original, null, false, null, null); }
+        public static Object Instantiate(Object original, Transform parent) { return Clone(original, parent, false, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, null, true, position, rotation); }
+
+        static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        {
+            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject go = original as GameObject ?? (original as Component)?.gameObject;
+            if (go == null)
+            {
+                Object copy = (Object)original.MemberwiseClone();
+                copy.id = ++nextId; copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            var map = new Dictionary<Object, Object>();
+            GameObject clone = CloneTree(go, map);
+            clone.name = go.name + "(Clone)";
+            foreach (var kv in map.ToList()) if (kv.Value is Component c) Remap(c, map);
+            Transform t = clone.transform;
+            if (parent != null) t.SetParent(parent, worldStays);
+            if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
+            World.Wake(clone);
+            return original is GameObject ? clone : map[original];
+        }
+
+        static GameObject CloneTree(GameObject src, Dictionary<Object, Object> map)
+        {
+            var dst = new GameObject(src.name, true);
+            map[src] = dst;
+            dst.layer = src.layer; dst.tag = src.tag; dst.activeSelfField = src.activeSelfField;
+            foreach (var c in src.components)
+            {
+                if (c.destroyed) continue;
+                Component copy;
+                if (c is Transform st)
+                {
+                    copy = dst.transform;
+                    if (st.GetType() != typeof(Transform)) copy = dst.ReplaceTransform(st.GetType());
+                    ((Transform)copy).CopyLocal(st);
+                    Remap(copy, null);
+                    CopyFields(st, copy, typeof(Transform));
+                }
+                else
+                {
+                    copy = (Component)c.MemberwiseClone();
+                    copy.id = ++nextId;
+                    copy.Reset(dst);
+                    dst.components.Add(copy);
+                }
+                map[c] = copy;
+            }
+            foreach (Transform child in src.transform.children.ToArray())
+            {
+                var cc = CloneTree(child.gameObject, map);
+                cc.transform.SetParent(dst.transform, false);
+            }
+            return dst;
+        }
+
+        static void CopyFields(Component from, Component to, Type stop)
+        {
+            for (Type t = from.GetType(); t != stop && t != null; t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(to, f.GetValue(from));
+        }
+
+        static void Remap(Component c, Dictionary<Object, Object> map)
+        {
+            if (map == null) return;
+            for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
+            {
+                if (t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine" && t == typeof(Transform)) break;
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    object v = f.GetValue(c);
+                    if (v is Object o && map.TryGetValue(o, out var n)) f.SetValue(c, n);
+                    else if (v is Array a && !(v is string))
+                    {
+                        var copy = (Array)a.Clone();
+                        for (int i = 0; i < copy.Length; i++)
+                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) copy.SetValue(ne, i);
+                        f.SetValue(c, copy);
+                    }
+                    else if (v is IList l && v.GetType().IsGenericType && !(v is Array))
+                    {
+                        var copy = (IList)Activator.CreateInstance(v.GetType());
+                        foreach (var e in l) copy.Add(e is Object eo && map.TryGetValue(eo, out var ne) ? ne : e);
+                        f.SetValue(c, copy);
+                    }
+                }
+            }
+        }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+        public static void Destroy(Object obj, float t) { if (obj != null) World.QueueDestroy(obj, Time.time + t); }
+        public static void DestroyImmediate(Object obj) { if (obj != null) World.DestroyNow(obj); }
+        public static void DontDestroyOnLoad(Object target) { if (target != null) target.dontDestroy = true; }
+
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+        public static T[] FindObjectsOfType<T>() where T : Object { return World.Find(typeof(T)).Cast<T>().ToArray(); }
+        public static Object FindObjectOfType(Type type) { return World.Find(type).FirstOrDefault(); }
+        public static Object[] FindObjectsOfType(Type type) { return World.Find(type).ToArray(); }
+    }
+
+    public class Component : Object
+    {
+        internal GameObject go;
+        public GameObject gameObject => go;
+        public Transform transform => go?.transform;
+        public new string name { get => go?.name; set { if (go != null) go.name = value; } }
+        public string tag { get => go.tag; set => go.tag = value; }
+        public bool CompareTag(string t) { return go.tag == t; }
+        internal virtual void OnAttached() { }
+        internal virtual void Reset(GameObject owner) { go = owner; }
+
+        public T GetComponent<T>() { return go.GetComponent<T>(); }
+        public Component GetComponent(Type type) { return go.GetComponent(type); }
+        public T[] GetComponents<T>() { return go.GetComponents<T>(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
+        public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
+        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
+    }
+
+    public class Behaviour : Component
+    {
+        bool enabledField = true;
+        internal bool awoken, started, onEnableCalled;
+        public bool enabled
+        {
+            get => enabledField;
+            set
+            {
+                if (enabledField == value) return;
+                enabledField = value;
+                if (go != null && go.activeInHierarchy && !destroyed) World.SetLive(this, value);
+            }
+        }
+        public bool isActiveAndEnabled => enabledField && go != null && go.activeInHierarchy && !destroyed;
+        internal override void Reset(GameObject owner) { base.Reset(owner); awoken = started = onEnableCalled = false; }
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        internal List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
+        public bool useGUILayout { get; set; } = true;
+        public bool runInEditMode { get; set; }
+        internal override void Reset(GameObject owner) { base.Reset(owner); coroutines = new List<Coroutine>(); invokes = new List<(string, float, float)>(); }
+
+        public Coroutine StartCoroutine(IEnumerator routine)
+        {
+            if (routine == null) throw new ArgumentNullException(nameof(routine));
+            if (go == null || !go.activeInHierarchy) { Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!"); return null; }
+            var c = new Coroutine(this, routine);
+            coroutines.Add(c);
+            c.Step();
+            return c;
+        }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine((IEnumerator)World.Invoke(this, methodName)); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; coroutines.Remove(routine); } }
+        public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.root == routine).ToList()) StopCoroutine(c); }
+        public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) StopCoroutine(c); }
+        public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + time, -1f)); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add((methodName, Time.time + time, repeatRate)); }
+        public void CancelInvoke() { invokes.Clear(); }
+        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
+        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return Activator.CreateInstance<T>(); }
+    }
+
+    public class YieldInstruction { }
+    public class CustomYieldInstruction : IEnumerator
+    {
+        public virtual bool keepWaiting => false;
+        public object Current => null;
+        public bool MoveNext() { return keepWaiting; }
+        public void Reset() { }
+    }
+    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        float until;
+        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting => Time.realtimeSinceStartup < until;
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal object waitFor;
+        internal float waitUntil;
+        internal bool done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+
+        internal bool Ready(bool endOfFrame)
+        {
+            switch (waitFor)
+            {
+                case null: return !endOfFrame;
+                case WaitForEndOfFrame _: return endOfFrame;
+                case WaitForSeconds _: return !endOfFrame && Time.time >= waitUntil - 1e-4f;
+                case Coroutine c: return !endOfFrame && c.done;
+                case AsyncOperation a: return !endOfFrame && a.isDone;
+                case IEnumerator e: return !endOfFrame;
+                default: return !endOfFrame;
+            }
+        }
+
+        internal void Step()
+        {
+            while (!done && stack.Count > 0)
+            {
+                var top = stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { done = true; owner.coroutines.Remove(this); Debug.LogException(e); throw; }
+                if (done) return;
+                if (!more) { stack.Pop(); waitFor = null; continue; }
+                object y = top.Current;
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
+                if (y is CustomYieldInstruction cy) { stack.Push(new CustomWait(cy)); waitFor = null; return; }
+                waitFor = y;
+                if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
+                return;
+            }
+            done = true;
+            owner.coroutines.Remove(this);
+        }
+
+        class CustomWait : IEnumerator
+        {
+            CustomYieldInstruction y;
+            public CustomWait(CustomYieldInstruction y) { this.y = y; }
+            public object Current => null;
+            public bool MoveNext() { return y.keepWaiting; }
+            public void Reset() { }
+        }
+    }
+}

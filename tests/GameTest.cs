@@ -1,0 +1,50 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test runs in a fresh stand-in world with its own persistentDataPath.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "qv-test-" + Guid.NewGuid().ToString("N"));
+
+    protected GameTest() : this("Level1") { }
+
+    protected GameTest(string scene)
+    {
+        Directory.CreateDirectory(dataPath);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        AkSoundEngine.Reset();
+        UnityHost.Start(scene);
+    }
+
+    public virtual void Dispose()
+    {
+        try { Directory.Delete(dataPath, true); } catch (IOException) { }
+    }
+
+    protected static GameObject Make(string name, Vector3 position = default, Transform parent = null)
+    {
+        var g = new GameObject(name);
+        if (parent != null) g.transform.SetParent(parent, false);
+        g.transform.position = position;
+        return g;
+    }
+
+    protected static T Add<T>(string name, Vector3 position = default, Transform parent = null) where T : Component
+    {
+        return Make(name, position, parent).AddComponent<T>();
+    }
+
+    // A perspective main camera at z = -10 looking along +z.
+    protected static Camera MainCamera(Vector3? position = null)
+    {
+        var cam = Add<Camera>("Main Camera", position ?? new Vector3(0, 0, -10));
+        cam.gameObject.tag = "MainCamera";
+        return cam;
+    }
+
+    protected static Vector2 ScreenOf(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+}
