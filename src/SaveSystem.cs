@@ -214,6 +214,7 @@ public static class SaveSystem
 		}
 
 		//Load entire file into byte array
+		fileStream.Position = 0;
 		fileStream.Read(saveBytes, 0, (int)fileStream.Length);
         MixBytes(saveBytes, saveBytes.Length, false);
 

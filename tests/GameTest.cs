@@ -17,6 +17,8 @@ public abstract class GameTest : IDisposable
         Directory.CreateDirectory(dataPath);
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
         AkSoundEngine.Reset();
+        SaveSystem.ToggleFileStream(false);
+        SaveSystem.ToggleFileStream(true);
         UnityHost.Start(scene);
     }
 

@@ -7,7 +7,7 @@ public class Intro : Room
     public Clock clock;
     public IntroCam cam;
     public RotateLid clockLid;
-    public SpiralFunnel funnel;
+    public ClockFunnel funnel;
     public Transform clockBody;
     public ClockHandDrag drag;
 

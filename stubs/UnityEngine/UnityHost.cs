@@ -9,10 +9,11 @@ using UnityEngine.SceneManagement;
 public static class UnityHost
 {
     static bool afterSceneLoadPending;
-    static Assembly[] gameAssemblies;
+    static Assembly[] gameAssemblies = new Assembly[0];
 
     // Resets the world and calls the game's [RuntimeInitializeOnLoadMethod(BeforeSceneLoad)] methods; the
     // AfterSceneLoad ones run at the first frame, after the scene's objects (built by the caller) have woken.
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
     public static void Start(string sceneName = "TitleScreen_New")
     {
         World.Clear();
@@ -24,14 +25,16 @@ public static class UnityHost
         SceneManager.loaded.Clear(); SceneManager.pending.Clear();
         Debug.messages.Clear();
         Screen.Set(1920, 1080, 96);
+        var stubs = typeof(UnityHost).Assembly.GetName().Name;
+        gameAssemblies = AppDomain.CurrentDomain.GetAssemblies()
+            .Concat(Assembly.GetCallingAssembly().GetReferencedAssemblies().Select(Assembly.Load))
+            .Where(a => a.GetReferencedAssemblies().Any(r => r.Name == stubs)).Distinct().ToArray();
         RunInitializers(RuntimeInitializeLoadType.BeforeSceneLoad);
         afterSceneLoadPending = true;
     }
 
     static void RunInitializers(RuntimeInitializeLoadType type)
     {
-        gameAssemblies = gameAssemblies ?? AppDomain.CurrentDomain.GetAssemblies()
-            .Where(a => a != typeof(UnityHost).Assembly && a.GetReferencedAssemblies().Any(r => r.Name == typeof(UnityHost).Assembly.GetName().Name)).ToArray();
         foreach (var a in gameAssemblies)
             foreach (var t in a.GetTypes())
                 foreach (var m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

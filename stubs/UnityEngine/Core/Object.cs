@@ -77,7 +77,6 @@ namespace UnityEngine
                     copy = dst.transform;
                     if (st.GetType() != typeof(Transform)) copy = dst.ReplaceTransform(st.GetType());
                     ((Transform)copy).CopyLocal(st);
-                    Remap(copy, null);
                     CopyFields(st, copy, typeof(Transform));
                 }
                 else
@@ -107,28 +106,39 @@ namespace UnityEngine
         static void Remap(Component c, Dictionary<Object, Object> map)
         {
             if (map == null) return;
-            for (Type t = c.GetType(); t != typeof(Component) && t != null; t = t.BaseType)
-            {
-                if (t.Assembly == typeof(Object).Assembly && t.Namespace == "UnityEngine" && t == typeof(Transform)) break;
+            for (Type t = c.GetType(); t != typeof(Component) && t != typeof(Transform) && t != null; t = t.BaseType)
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    object v = f.GetValue(c);
-                    if (v is Object o && map.TryGetValue(o, out var n)) f.SetValue(c, n);
-                    else if (v is Array a && !(v is string))
-                    {
-                        var copy = (Array)a.Clone();
-                        for (int i = 0; i < copy.Length; i++)
-                            if (copy.GetValue(i) is Object e && map.TryGetValue(e, out var ne)) copy.SetValue(ne, i);
-                        f.SetValue(c, copy);
-                    }
-                    else if (v is IList l && v.GetType().IsGenericType && !(v is Array))
-                    {
-                        var copy = (IList)Activator.CreateInstance(v.GetType());
-                        foreach (var e in l) copy.Add(e is Object eo && map.TryGetValue(eo, out var ne) ? ne : e);
-                        f.SetValue(c, copy);
-                    }
-                }
+                    f.SetValue(c, CopyValue(f.GetValue(c), map, 0));
+        }
+
+        // As Unity's serialization does for a clone: references into the cloned hierarchy point at the copies,
+        // and arrays, lists and [Serializable] class values are copied, not shared.
+        static object CopyValue(object v, Dictionary<Object, Object> map, int depth)
+        {
+            if (v == null || v is string || depth > 8) return v;
+            if (v is Object o) return map.TryGetValue(o, out var n) ? n : v;
+            if (v is Array a)
+            {
+                var copy = (Array)a.Clone();
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(CopyValue(copy.GetValue(i), map, depth + 1), i);
+                return copy;
             }
+            Type t = v.GetType();
+            if (v is IList l && t.IsGenericType)
+            {
+                var copy = (IList)Activator.CreateInstance(t);
+                foreach (var e in l) copy.Add(CopyValue(e, map, depth + 1));
+                return copy;
+            }
+            if (t.IsClass && t.IsSerializable && !typeof(Delegate).IsAssignableFrom(t) && t.Assembly != typeof(object).Assembly)
+            {
+                object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                for (Type b = t; b != null && b != typeof(object); b = b.BaseType)
+                    foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(copy, CopyValue(f.GetValue(v), map, depth + 1));
+                return copy;
+            }
+            return v;
         }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LocalUIShow : MonoBehaviour
+{
+    public float distance = 3f;
+}

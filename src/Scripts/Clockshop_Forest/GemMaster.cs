@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GemMaster : MonoBehaviour
+{
+    public static bool GemAnim;
+}
