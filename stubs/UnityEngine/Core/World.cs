@@ -174,10 +174,10 @@ namespace UnityEngine
 
         internal static void RunFrame()
         {
+            foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
             Each("FixedUpdate");
             PhysicsWorld.Step(Time.fixedDeltaTime);
             PhysicsWorld.MouseMessages();
-            foreach (var b in Live()) if (!b.started && b.isActiveAndEnabled) { b.started = true; Call(b, "Start"); }
             Each("Update");
             RunInvokes();
             RunCoroutines(false);

@@ -65,7 +65,7 @@ public class ZoomInRoom : MonoBehaviour
     {
         yield return new WaitForSeconds(duration);
 
-        if (day) noteCol.GetComponent<Collider>().enabled = true;
+        if (!day) noteCol.GetComponent<Collider>().enabled = true;
     }
 
 }
