@@ -30,7 +30,7 @@ public class SoundWheel : MonoBehaviour {
         Vector2 proxy = Quaternion.AngleAxis(proxyAngle, Vector3.forward) * Vector2.up;
         Vector2 actual = Quaternion.AngleAxis(angle, Vector3.forward) * Vector2.up;
 
-        float dotAngle = Mathf.Acos(Vector3.Dot(proxy,actual));
+        float dotAngle = Mathf.Acos(Vector3.Dot(proxy,actual)) * Mathf.Rad2Deg;
 
         if(dotAngle <= HalfTriggerAngle ) {
             if(trigger != currentTrigger) {
