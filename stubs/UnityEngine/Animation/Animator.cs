@@ -19,13 +19,14 @@ namespace UnityEngine
     {
         public static float DefaultStateLength = 1f;
         class Layer { public int hash; public float time; }
-        readonly Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
-        readonly Dictionary<string, bool> parameters = new Dictionary<string, bool>();
+        Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
+        Dictionary<string, bool> parameters = new Dictionary<string, bool>();
 
         public float speed { get; set; } = 1f;
         public float playbackTime { get; set; }
 
         internal override void OnAttached() { StandInTicker.Ensure(); }
+        internal override void Reset(GameObject owner) { base.Reset(owner); layers = new Dictionary<int, Layer>(); parameters = new Dictionary<string, bool>(); }
 
         public static int StringToHash(string name) { return (int)StandInHash.Fnv(name); }
 
