@@ -236,13 +236,7 @@ public class EndingTests : GameTest
     {
         SaveSystem.Load(true);
         Add<ThemeAndAmbience>("ThemeAndAmbience");
-        var fade = Make("Fade");
-        fade.SetActive(false);
-        var f = fade.AddComponent<Fade>();
-        f.fadeObject = Make("FadeSprite", default, fade.transform);
-        f.spriteRenderer = f.fadeObject.AddComponent<SpriteRenderer>();
-        f.fadeCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        fade.SetActive(true);
+        var f = AddFade();
         var effect = Make("EffectCam");
         effect.SetActive(false);
         var effectCam = effect.AddComponent<EffectCam>();

@@ -49,4 +49,37 @@ public abstract class GameTest : IDisposable
     }
 
     protected static Vector2 ScreenOf(Vector3 world) { return Camera.main.WorldToScreenPoint(world); }
+
+    // The scene's Fade, which fades in at start.
+    protected static Fade AddFade()
+    {
+        var fade = Make("Fade");
+        fade.SetActive(false);
+        var f = fade.AddComponent<Fade>();
+        f.fadeObject = Make("FadeSprite", default, fade.transform);
+        f.spriteRenderer = f.fadeObject.AddComponent<SpriteRenderer>();
+        f.fadeCurve = AnimationCurve.Linear(0, 0, 1, 1);
+        fade.SetActive(true);
+        return f;
+    }
+}
+
+// A level with a new game's save and Controll; its objects are wired while inactive under `scene`,
+// then woken together as a scene load does.
+public abstract class LevelTest : GameTest
+{
+    protected readonly GameObject scene;
+
+    protected LevelTest(string sceneName = "Level1") : base(sceneName)
+    {
+        SaveSystem.Load(true);
+        MainMenu.Load = true;
+        Add<Controll>("Controll");
+        scene = Make("scene");
+        scene.SetActive(false);
+    }
+
+    protected T In<T>(string name, Vector3 position = default) where T : Component { return Add<T>(name, position, scene.transform); }
+
+    protected GameObject Obj(string name, Vector3 position = default, bool active = true) { var g = Make(name, position, scene.transform); g.SetActive(active); return g; }
 }

@@ -4,24 +4,12 @@ using UnityEngine;
 using Xunit;
 
 // Level 1 puzzles (J054–J065; the well machine J062 is in PuzzleTests), built as the level scene holds them.
-public class Level1Tests : GameTest
+public class Level1Tests : LevelTest
 {
-    readonly GameObject scene;
-
     public Level1Tests()
     {
-        SaveSystem.Load(true);
-        MainMenu.Load = true;
         MainCamera();
-        Add<Controll>("Controll");
-        // the level's objects are wired while inactive, then woken together as a scene load does
-        scene = Make("scene");
-        scene.SetActive(false);
     }
-
-    T In<T>(string name, Vector3 position = default) where T : Component { return Add<T>(name, position, scene.transform); }
-
-    GameObject Obj(string name, Vector3 position = default, bool active = true) { var g = Make(name, position, scene.transform); g.SetActive(active); return g; }
 
     Transform T(string name, Vector3 position = default) { return Obj(name, position).transform; }
 

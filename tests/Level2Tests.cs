@@ -4,23 +4,12 @@ using Xunit;
 using Bell = ClickBell.Bell;
 
 // Level 2 puzzles, J066-J077 (the raven trapped by the clock and the secret key: PuzzleTests, ItemTests).
-public class Level2Tests : GameTest
+public class Level2Tests : LevelTest
 {
-    readonly GameObject scene;
-
     public Level2Tests() : base("Level2")
     {
-        SaveSystem.Load(true);
-        MainMenu.Load = true;
         SisterSet.SetLærke();
-        Add<Controll>("Controll");
-        // the level's objects are wired while inactive, then woken together as a scene load does
-        scene = Make("scene");
-        scene.SetActive(false);
     }
-
-    T In<T>(string name, Vector3 position = default) where T : Component { return Add<T>(name, position, scene.transform); }
-    GameObject Obj(string name, Vector3 position = default, bool active = true) { var g = Make(name, position, scene.transform); g.SetActive(active); return g; }
 
     BoxCollider Box(string name, Vector3 position, float w = 1, float h = 1) { var box = In<BoxCollider>(name, position); box.size = new Vector3(w, h, 0.2f); return box; }
 

@@ -9,24 +9,14 @@ using S = Generator.Symbol;
 using Object = UnityEngine.Object;
 
 // Level 3 puzzles (J078–J087); the morse keys (J082) and the lamps/gate (J083) are in PuzzleTests.
-public class Level3Tests : GameTest
+public class Level3Tests : LevelTest
 {
-    readonly GameObject scene;
-
     public Level3Tests()
     {
-        SaveSystem.Load(true);
-        MainMenu.Load = true;
         TowerLadder.LadderMoving = Ladder.MovingDown = BirdBeakAnim.NoTapWhileSinging = false;
         typeof(Generator).GetField("IsStartingUp", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         MainCamera();
-        Add<Controll>("Controll");
-        // the level's objects are wired while inactive, then woken together as a scene load does
-        scene = Make("scene");
-        scene.SetActive(false);
     }
-
-    T In<T>(string name, Vector3 position = default) where T : Component { return Add<T>(name, position, scene.transform); }
     void Wake() { scene.SetActive(true); UnityHost.Frame(); }
 
     static BoxCollider Box(GameObject g, bool trigger = false, float size = 1f)

@@ -3,22 +3,12 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-public class PuzzleTests : GameTest
+public class PuzzleTests : LevelTest
 {
-    readonly GameObject scene;
-
     public PuzzleTests()
     {
-        SaveSystem.Load(true);
-        MainMenu.Load = true;
         MainCamera();
-        Add<Controll>("Controll");
-        // the level's objects are wired while inactive, then woken together as a scene load does
-        scene = Make("scene");
-        scene.SetActive(false);
     }
-
-    T In<T>(string name, Vector3 position = default) where T : Component { return Add<T>(name, position, scene.transform); }
 
     static BoxCollider Box(GameObject g, bool trigger = false)
     {

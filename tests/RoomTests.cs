@@ -9,13 +9,7 @@ public class RoomTests : GameTest
     // The level scene: a Fade, the ambience object and the RoomManager holding the rooms, only the first active.
     static RoomManager Rooms()
     {
-        var fade = Make("Fade");
-        fade.SetActive(false);
-        var f = fade.AddComponent<Fade>();
-        f.fadeObject = Make("FadeSprite", default, fade.transform);
-        f.spriteRenderer = f.fadeObject.AddComponent<SpriteRenderer>();
-        f.fadeCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        fade.SetActive(true);
+        var f = AddFade();
         Add<ThemeAndAmbience>("ThemeAndAmbience");
         return Add<RoomManager>("Rooms");
     }

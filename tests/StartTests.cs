@@ -550,13 +550,7 @@ public class StartTests : GameTest
         Unblocked();
         SisterSet.SetLærke();
         Hub01.HasBeenEntered = true;
-        var fade = Make("Fade");
-        fade.SetActive(false);
-        var f = fade.AddComponent<Fade>();
-        f.fadeObject = Make("FadeSprite", default, fade.transform);
-        f.spriteRenderer = f.fadeObject.AddComponent<SpriteRenderer>();
-        f.fadeCurve = AnimationCurve.Linear(0, 0, 1, 1);
-        fade.SetActive(true);
+        var f = AddFade();
         Add<ThemeAndAmbience>("ThemeAndAmbience");
         var cam = Add<IntroCam>("IntroCam");
         cam.bottomPos = new Vector3(0, 0, -10); cam.clockPos = new Vector3(0, 0, -1);
