@@ -152,20 +152,30 @@ public class RoomTests : GameTest
     }
 
     [Fact]
-    public void TheTrainStopsWhenTheNextLevelLoads()
+    public void J088_TheYearsCountDownOnTheTrainRideThenTheTrainStopsAndTheNextLevelLoads()
     {
         var train = Add<TrainTravelling>("Train");
         train.speed = 2;
-        var go = Make("BetweenLevels");
-        go.SetActive(false);
-        var between = go.AddComponent<BetweenLevels>();
+        var ride = Make("Ride");
+        ride.SetActive(false);
+        var between = ride.AddComponent<BetweenLevels>();
+        between.enabled = false;
         between.levelName = "Level2";
         between.tTrav = train;
-        between.waitTime = 1;
-        go.SetActive(true);
-        UnityHost.Seconds(1.5f);
+        between.waitTime = 5;
+        var years = ride.AddComponent<CountDownYears>();
+        years.startYear = 1890;
+        years.endYear = 1900;
+        years.textMeshPro = Add<TMPro.TextMeshPro>("Year");
+        years.bLevel = ride;
+        ride.SetActive(true);
+        UnityHost.Seconds(4.6f);
+        Assert.Equal("1900", years.textMeshPro.text);
+        Assert.Equal(10, AkSoundEngine.PostedEvents.FindAll(e => e.name == "world_year_count").Count);
+        Assert.Equal(1900f, AkSoundEngine.ObjectRTPCs[ride]["year_counter"]);
+        Assert.Equal("Level1", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        UnityHost.Seconds(0.6f);
         float x = train.transform.position.x;
-        Assert.Equal(2f, x, 1);
         UnityHost.Seconds(1);
         Assert.Equal(x, train.transform.position.x);
         Assert.Equal("Level2", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
