@@ -134,15 +134,55 @@ public class CreatureTests : GameTest
         Assert.True(eyeGlow.color.a <= 0);
     }
 
-    [Fact]
-    public void J119_TheRavenFliesInPicksTheLizardOffTheTreasureAndLeaves()
+    // The raven prefab: a collider facing the centre, and the Puppet2D puppet as its first child.
+    static GameObject RavenPrefab(out GameObject puppet)
     {
         var prefab = UnityHost.Prefab("Raven");
         prefab.AddComponent<BoxCollider>();
         prefab.AddComponent<FaceCenter>();
-        var puppet = new GameObject("puppet");
+        puppet = new GameObject("puppet");
         puppet.transform.SetParent(prefab.transform, false);
         puppet.AddComponent<Puppet2D_GlobalControl>();
+        return prefab;
+    }
+
+    [Fact]
+    public void J117_TheHubRavenTakesItsFlightPoseInTheAirAndItsIdlePoseOnceLanded()
+    {
+        var prefab = RavenPrefab(out var puppet);
+        puppet.AddComponent<Raven>();
+        var wing = new GameObject("wing").transform;
+        wing.SetParent(puppet.transform, false);
+        var prefabAnim = puppet.AddComponent<RavenAnim>();
+        prefabAnim.wingFingers = new Raven_Fingers[0];
+        prefabAnim.bones = new[] { new RavenAnim.BonePose { bone = wing, idle = 0, flight = 40, land = -20, pick = 10 } };
+
+        var hub = Make("HubRaven");
+        hub.SetActive(false);
+        var engine = hub.AddComponent<RavenEngine>();
+        engine.ravenPrefab = prefab;
+        engine.landingSpotGroup = Make("spots").transform;
+        engine.coolSpots = new[] { new Vector3(0, 10, 50) };
+        engine.landingSpots = new[] { new Vector3(0, 10, 50), new Vector3(50, 10, 0) };
+        engine.landing = engine.starting = engine.landingAngle = engine.startingAngle = new AnimationCurve();
+        hub.SetActive(true);
+        var anim = engine.anim;
+
+        UnityHost.Seconds(1);
+        Assert.Equal(1f, anim.flying, 3);
+        Assert.Equal(40f, anim.transform.GetChild(0).localEulerAngles.z, 1);
+
+        UnityHost.Seconds(4);
+        Assert.Contains(AkSoundEngine.PostedEvents, e => e.name == "raven_landing");
+        Assert.Equal(0f, anim.flying, 3);
+        Assert.Equal(0f, anim.landing, 3);
+        Assert.Equal(0f, anim.transform.GetChild(0).localEulerAngles.z, 1);
+    }
+
+    [Fact]
+    public void J119_TheRavenFliesInPicksTheLizardOffTheTreasureAndLeaves()
+    {
+        var prefab = RavenPrefab(out var puppet);
         puppet.AddComponent<Raven>().beak = Beak(puppet.transform);
         var ravenAnim = puppet.AddComponent<RavenAnim>();
         ravenAnim.bones = new RavenAnim.BonePose[0];
