@@ -18,7 +18,7 @@ public static class UnityHost
     {
         World.Clear();
         Input.Clear();
-        Time.time = 0; Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.deltaTime = Time.fixedDeltaTime; Time.timeScale = 1;
+        Time.time = 0; Time.realtimeSinceStartup = 0; Time.frameCount = 0; Time.deltaTime = Time.fixedDeltaTime;
         Application.isEditor = false; Application.isMobilePlatform = false; Application.isQuitting = false;
         Application.platform = RuntimePlatform.LinuxPlayer;
         SceneManager.active = new Scene { name = sceneName, buildIndex = Array.IndexOf(SceneManager.buildScenes, sceneName) };
@@ -51,7 +51,7 @@ public static class UnityHost
         {
             if (afterSceneLoadPending) { afterSceneLoadPending = false; RunInitializers(RuntimeInitializeLoadType.AfterSceneLoad); }
             Time.frameCount++;
-            Time.deltaTime = Time.fixedDeltaTime * Time.timeScale;
+            Time.deltaTime = Time.fixedDeltaTime;
             Time.time += Time.deltaTime;
             Time.realtimeSinceStartup += Time.fixedDeltaTime;
             Input.BeginFrame();

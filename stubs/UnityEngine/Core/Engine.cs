@@ -10,15 +10,10 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float time { get; internal set; }
-        public static float unscaledTime => time;
-        public static float timeSinceLevelLoad => time;
         public static float realtimeSinceStartup { get; internal set; }
         public static int frameCount { get; internal set; }
         public static float fixedDeltaTime { get; set; } = 1f / 60f;
-        public static float timeScale { get; set; } = 1f;
     }
 
     public enum KeyCode
@@ -39,19 +34,18 @@ namespace UnityEngine
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
         internal static Dictionary<string, float> axes = new Dictionary<string, float>();
         internal static bool[] downNow = new bool[3], upNow = new bool[3];
-        internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+        internal static HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
 
         internal static void BeginFrame()
         {
             for (int i = 0; i < 3; i++) { downNow[i] = buttons[i] && !prevButtons[i]; upNow[i] = !buttons[i] && prevButtons[i]; prevButtons[i] = buttons[i]; }
             keysDown = new HashSet<KeyCode>(keys.Where(k => !prevKeys.Contains(k)));
-            keysUp = new HashSet<KeyCode>(prevKeys.Where(k => !keys.Contains(k)));
             prevKeys = new HashSet<KeyCode>(keys);
         }
         internal static void Clear()
         {
             mouse = Vector3.zero; buttons = new bool[3]; prevButtons = new bool[3]; downNow = new bool[3]; upNow = new bool[3];
-            keys.Clear(); prevKeys.Clear(); keysDown.Clear(); keysUp.Clear(); axes.Clear();
+            keys.Clear(); prevKeys.Clear(); keysDown.Clear(); axes.Clear();
         }
 
         public static Vector3 mousePosition => mouse;
@@ -60,11 +54,7 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return upNow[button]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
         public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
-        public static float GetAxisRaw(string axisName) { return Mathf.Sign(GetAxis(axisName)) * (GetAxis(axisName) == 0 ? 0 : 1); }
-        public static bool anyKey => keys.Count > 0 || buttons.Any(b => b);
-        public static bool anyKeyDown => keysDown.Count > 0 || downNow.Any(b => b);
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
@@ -77,7 +67,6 @@ namespace UnityEngine
         public static bool isQuitting { get; internal set; }
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
         public static int targetFrameRate { get; set; } = -1;
-        public static string productName => "Game";
         public static string persistentDataPath
         {
             get
@@ -88,9 +77,7 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string dataPath => AppContext.BaseDirectory;
         public static void Quit() { isQuitting = true; World.Broadcast("OnApplicationQuit", null); }
-        public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
         [Obsolete] public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
         [Obsolete] public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name, SceneManagement.LoadSceneMode.Additive); }
     }
@@ -117,8 +104,6 @@ namespace UnityEngine
         public static void LogException(Exception e) { Write("Exception: ", e); }
         public static void DrawLine(Vector3 start, Vector3 end, Color color = default, float duration = 0f) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color = default, float duration = 0f) { }
-        public static void Break() { }
-        public static bool isDebugBuild => false;
     }
 
     public static class PlayerPrefs
@@ -155,7 +140,6 @@ namespace UnityEngine
         public TextAsset() { }
         public TextAsset(string text) { this.text = text; }
         public string text { get; private set; } = "";
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public static class Resources
@@ -175,22 +159,18 @@ namespace UnityEngine
             o.name = path;
             return o;
         }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { isDone = true }; }
     }
 
     public static class Cursor
     {
         public static bool visible { get; set; } = true;
-        public static CursorLockMode lockState { get; set; }
     }
-    public enum CursorLockMode { None, Locked, Confined }
 
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
         public float progress => isDone ? 1f : 0f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

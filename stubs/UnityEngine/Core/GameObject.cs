@@ -15,7 +15,6 @@ namespace UnityEngine
         Transform transformField;
         public int layer { get; set; }
         public string tag { get; set; } = "Untagged";
-        public bool isStatic { get; set; }
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { World.Wake(this); }
@@ -74,7 +73,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)components.FirstOrDefault(c => !c.destroyed && c is T); }
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -89,13 +87,12 @@ namespace UnityEngine
             list.AddRange(g.GetComponents<T>());
             foreach (var child in g.transform.children) Collect(child.gameObject, includeInactive, list);
         }
-        public T GetComponentInParent<T>() { return GetComponentsInParent<T>().FirstOrDefault(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+
+        public T GetComponentInParent<T>()
         {
-            var list = new List<T>();
             for (var t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents<T>());
-            return list.ToArray();
+                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T c) return c;
+            return default;
         }
 
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
@@ -107,10 +104,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (var t in transform.GetComponentsInChildren<Transform>()) t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-        }
 
         public static GameObject Find(string name)
         {
@@ -128,8 +121,6 @@ namespace UnityEngine
             return World.objects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return World.objects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {

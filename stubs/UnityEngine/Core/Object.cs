@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
@@ -17,7 +16,6 @@ namespace UnityEngine
         internal bool destroyed;
         internal bool dontDestroy;
         public string name { get; set; } = "";
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -169,9 +167,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -196,8 +191,6 @@ namespace UnityEngine
     {
         internal List<Coroutine> coroutines = new List<Coroutine>();
         internal List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
-        public bool useGUILayout { get; set; } = true;
-        public bool runInEditMode { get; set; }
         internal override void Reset(GameObject owner) { base.Reset(owner); coroutines = new List<Coroutine>(); invokes = new List<(string, float, float)>(); }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -214,35 +207,15 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { foreach (var c in coroutines.Where(c => c.root == routine).ToList()) StopCoroutine(c); }
         public void StopAllCoroutines() { foreach (var c in coroutines.ToList()) StopCoroutine(c); }
         public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + time, -1f)); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add((methodName, Time.time + time, repeatRate)); }
-        public void CancelInvoke() { invokes.Clear(); }
-        public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class ScriptableObject : Object
     {
-        public static T CreateInstance<T>() where T : ScriptableObject { return Activator.CreateInstance<T>(); }
     }
 
     public class YieldInstruction { }
-    public class CustomYieldInstruction : IEnumerator
-    {
-        public virtual bool keepWaiting => false;
-        public object Current => null;
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
     public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-    public sealed class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting => Time.realtimeSinceStartup < until;
-    }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -264,7 +237,6 @@ namespace UnityEngine
                 case WaitForSeconds _: return !endOfFrame && Time.time >= waitUntil - 1e-4f;
                 case Coroutine c: return !endOfFrame && c.done;
                 case AsyncOperation a: return !endOfFrame && a.isDone;
-                case IEnumerator e: return !endOfFrame;
                 default: return !endOfFrame;
             }
         }
@@ -280,23 +252,13 @@ namespace UnityEngine
                 if (done) return;
                 if (!more) { stack.Pop(); waitFor = null; continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
-                if (y is CustomYieldInstruction cy) { stack.Push(new CustomWait(cy)); waitFor = null; return; }
+                if (y is IEnumerator nested) { stack.Push(nested); continue; }
                 waitFor = y;
                 if (y is WaitForSeconds w) waitUntil = Time.time + w.seconds;
                 return;
             }
             done = true;
             owner.coroutines.Remove(this);
-        }
-
-        class CustomWait : IEnumerator
-        {
-            CustomYieldInstruction y;
-            public CustomWait(CustomYieldInstruction y) { this.y = y; }
-            public object Current => null;
-            public bool MoveNext() { return y.keepWaiting; }
-            public void Reset() { }
         }
     }
 }

@@ -32,12 +32,6 @@ namespace UnityEngine
         public int childCount => children.Count;
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
-        public int GetSiblingIndex() { return parentField == null ? 0 : parentField.children.IndexOf(this); }
-        public void SetSiblingIndex(int i) { if (parentField == null) return; parentField.children.Remove(this); parentField.children.Insert(Mathf.Clamp(i, 0, parentField.children.Count), this); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentField) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in new List<Transform>(children)) c.SetParent(null, true); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -97,7 +91,6 @@ namespace UnityEngine
         {
             get { if (parentField == null) return ls; var p = parentField.lossyScale; return new Vector3(p.x * ls.x, p.y * ls.y, p.z * ls.z); }
         }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
         public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
@@ -107,15 +100,11 @@ namespace UnityEngine
         public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 TransformDirection(float x, float y, float z) { return TransformDirection(new Vector3(x, y, z)); }
-        public Vector3 TransformVector(Vector3 v) { return localToWorldMatrix.MultiplyVector(v); }
         public Vector3 InverseTransformPoint(Vector3 p) { return worldToLocalMatrix.MultiplyPoint3x4(p); }
         public Vector3 InverseTransformPoint(float x, float y, float z) { return InverseTransformPoint(new Vector3(x, y, z)); }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 InverseTransformVector(Vector3 v) { return worldToLocalMatrix.MultiplyVector(v); }
 
         public void Translate(Vector3 t, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(t) : t; }
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) { Translate(new Vector3(x, y, z), relativeTo); }
-        public void Translate(Vector3 t, Transform relativeTo) { position += relativeTo != null ? relativeTo.TransformDirection(t) : t; }
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
