@@ -156,6 +156,10 @@ public class CreatureTests : GameTest
         var prefabAnim = puppet.AddComponent<RavenAnim>();
         prefabAnim.wingFingers = new Raven_Fingers[0];
         prefabAnim.bones = new[] { new RavenAnim.BonePose { bone = wing, idle = 0, flight = 40, land = -20, pick = 10 } };
+        var tail = puppet.AddComponent<Raven_Tail>();
+        tail.mimicThis = wing;
+        tail.tails = new[] { new GameObject("tail").transform };
+        tail.tails[0].SetParent(puppet.transform, false);
 
         var hub = Make("HubRaven");
         hub.SetActive(false);

@@ -582,10 +582,8 @@ public class InputTests : GameTest
         var door = Prop<RotateDoor>("door");
         door.rotSpeed = 3;
         Wake(door);
-        UnityHost.Axis("Mouse X", 1f);
-        Press(Vector3.zero);
-        Frame(9);
-        Release();
+        MoveTo(ScreenOf(Vector3.zero)); // the pointer comes over the door, then drags it
+        DragBy(Vector3.zero, new Vector2(100, 0));
         Frame(5);
         Assert.True(Angle(door.transform.eulerAngles.y, 30) < 0.1f);
     }

@@ -29,7 +29,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        internal static Vector3 mouse;
+        internal static Vector3 mouse, prevMouse, mouseDelta;
         internal static bool[] buttons = new bool[3], prevButtons = new bool[3];
         internal static HashSet<KeyCode> keys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
         internal static Dictionary<string, float> axes = new Dictionary<string, float>();
@@ -41,10 +41,11 @@ namespace UnityEngine
             for (int i = 0; i < 3; i++) { downNow[i] = buttons[i] && !prevButtons[i]; upNow[i] = !buttons[i] && prevButtons[i]; prevButtons[i] = buttons[i]; }
             keysDown = new HashSet<KeyCode>(keys.Where(k => !prevKeys.Contains(k)));
             prevKeys = new HashSet<KeyCode>(keys);
+            mouseDelta = mouse - prevMouse; prevMouse = mouse;
         }
         internal static void Clear()
         {
-            mouse = Vector3.zero; buttons = new bool[3]; prevButtons = new bool[3]; downNow = new bool[3]; upNow = new bool[3];
+            mouse = prevMouse = mouseDelta = Vector3.zero; buttons = new bool[3]; prevButtons = new bool[3]; downNow = new bool[3]; upNow = new bool[3];
             keys.Clear(); prevKeys.Clear(); keysDown.Clear(); axes.Clear();
         }
 
@@ -54,7 +55,12 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) { return upNow[button]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static float GetAxis(string axisName) { return axes.TryGetValue(axisName, out var v) ? v : 0f; }
+        // "Mouse X"/"Mouse Y" follow the pointer: its movement in the frame, a tenth of a unit a pixel.
+        public static float GetAxis(string axisName)
+        {
+            if (axisName == "Mouse X" || axisName == "Mouse Y") return (axisName == "Mouse X" ? mouseDelta.x : mouseDelta.y) * 0.1f;
+            return axes.TryGetValue(axisName, out var v) ? v : 0f;
+        }
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }

@@ -71,7 +71,7 @@ namespace UnityEngine
 
         internal static List<Behaviour> LiveBehaviours(GameObject g)
         {
-            return g.GetComponentsInChildren<Behaviour>(true).Where(b => b.isActiveAndEnabled).ToList();
+            return g.GetComponentsInChildren<Behaviour>(true).Where(b => b.isActiveAndEnabled && (!(b is MonoBehaviour mb) || mb.onEnableCalled)).ToList();
         }
 
         internal static void ActivationChanged(GameObject g, List<Behaviour> before)
