@@ -44,6 +44,7 @@ public class RavenSpecks : MonoBehaviour
 		if (ClockShopClockManager.SuckedInRaven)
 		{
 			ravenShadow.enabled = false;
+			raven.SetActive(false);
 		}
 	}
 

@@ -280,6 +280,7 @@ public class AmbientTests : GameTest
         Assert.NotEqual(r, v.radii[1].localScale.x);
         Seconds(4f);
         Assert.False(fade.fadeObject.activeSelf);
+        Assert.Equal(1f, Fade.VignetteFactor, 3); // the screen is clear: the vignette's centre is full size again
         EffectCam.SetGradientColor(Color.red);
         Assert.Equal(Color.red, v.skinnedMeshRenderer.sharedMaterial.GetColor("GradientColor"));
     }

@@ -410,14 +410,14 @@ public class EndingTests : GameTest
         UnityHost.Frame();
         Assert.Equal(0f, fade.sprite.color.a);
 
-        fade.HelloLoadingScreen();
+        changer.FadeIn();
         UnityHost.Seconds(0.5f);
         Assert.InRange(fade.sprite.color.a, 0.3f, 0.7f);
         UnityHost.Seconds(0.6f);
         Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
         Assert.DoesNotContain("TockAmalie", SceneManager.loaded);
-        for (int i = 0; i < 120 && !SceneManager.loaded.Contains("TockAmalie"); i++) UnityHost.Frame();
-        Assert.Contains("TockAmalie", SceneManager.loaded);
+        UnityHost.Seconds(10); // fade out, the level added, fade in and out once; then it rests
+        Assert.Equal(new[] { "LoadingScene", "TockAmalie" }, SceneManager.loaded);
         Assert.Equal(0f, fade.sprite.color.a, 1);
         Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
     }

@@ -337,7 +337,8 @@ public class Level1Tests : LevelTest
         manager.dates = Obj("dates"); manager.ticket = Obj("ticket"); manager.redundant = new[] { Obj("cover") };
         manager.dragDoor = In<DragCalendarDoor>("door", new Vector3(0, 4.5f, 0));
         Box(manager.dragDoor);
-        manager.dragDoor.maxAng = 111;
+        manager.dragDoor.maxAng = 30; // a crack until the calendar is solved
+        manager.dragDoor.speed = 10;
         var dayRow = T("days");
         days = Enumerable.Range(0, 7).Select(i => Make("day" + i, new Vector3(i - 3, -3, 0), dayRow).transform).ToArray();
         var marker = In<DragCalendarMarker>("marker");
@@ -361,6 +362,9 @@ public class Level1Tests : LevelTest
         var door = manager.dragDoor;
         var cover = manager.redundant[0];
         Wake();
+        UnityHost.Drag(ScreenOf(door.transform.position), ScreenOf(door.transform.position) + new Vector2(-200, 0));
+        UnityHost.Frame(30);
+        Assert.InRange(door.transform.localEulerAngles.y, 10, 30); // touched before it is solved
 
         Turn(year, 36);
         Turn(month, 360f / 7);
@@ -377,6 +381,16 @@ public class Level1Tests : LevelTest
         CalendarManager.Solved = false;
         Reload();
         Assert.True(CalendarManager.Solved);
+        var restarted = Make("restarted level");
+        restarted.SetActive(false);
+        var reopened = Add<DragCalendarDoor>("door", new Vector3(-8, 4.5f, 0), restarted.transform);
+        Box(reopened);
+        reopened.maxAng = 30;
+        reopened.speed = 10;
+        restarted.SetActive(true);
+        UnityHost.Tap(ScreenOf(reopened.transform.position));
+        UnityHost.Frame(30);
+        Assert.Equal(111f, reopened.transform.localEulerAngles.y, 1);
     }
 
     [Fact]

@@ -219,6 +219,24 @@ public class NavigationTests : GameTest
     }
 
     [Fact]
+    public void J040_ArrowPressedWhileTheRoomFadesInKeepsInputOffUntilTheHubIsBack()
+    {
+        var hub = Hub<Hub01>(Room.Name._01_Hub, Room.Name._01_Well);
+        hub.fadeTiming.fadeInTime = 2;
+        Building<Well01>(Room.Name._01_Well, (r, cam) => { r.VerticalSwipeCam = cam; r.forAmb = forest; });
+        Begin();
+        EnterThrough(Room.Name._01_Well);
+
+        UnityHost.Seconds(1f);
+        UnityHost.Tap(ArrowScreen);
+        UnityHost.Seconds(0.1f);
+        Assert.True(RoomManager.IsChanging);
+        RunUntil(Room.Name._01_Hub);
+        UnityHost.Seconds(0.3f);
+        Assert.False(RoomManager.IsChanging);
+    }
+
+    [Fact]
     public void J040_ArrowHidesWhileMorsingAndRefusesTaps()
     {
         MainCamera();
@@ -448,9 +466,13 @@ public class NavigationTests : GameTest
     {
         Hub<Hub02>(Room.Name._02_Hub, Room.Name._02_Clockshop_Night);
         var shop = Building<Clockshop02_Night>(Room.Name._02_Clockshop_Night, (r, cam) => r.forAmb = forest);
+        var sprite = Add<SpriteRenderer>("sprite", default, shop.transform);
+        var sort = sprite.gameObject.AddComponent<SpriteSortHelp>();
+        sort.update = true; sort.orderOffset = 2;
         Begin();
 
         EnterThrough(Room.Name._02_Clockshop_Night);
+        Assert.Equal(52, sprite.sortingOrder); // J138: the night shop's sprites sort 50 in front
         Assert.True(Posted("clock_shop_enter", shop.gameObject));
         Assert.True(Posted("amb_cs_open", shop.gameObject));
         Assert.True(Posted("amb_rain_inside", shop.gameObject));

@@ -251,5 +251,13 @@ public class PuzzleTests : LevelTest
         Reload();
         Assert.True(ClockShopClockManager.IsSolved);
         Assert.True(ClockShopClockManager.SuckedInRaven);
+
+        var restarted = Make("restarted level"); // the level's scene loaded again: the raven stays trapped
+        restarted.SetActive(false);
+        var again = Add<RavenSpecks>("specks", default, restarted.transform);
+        again.raven = Make("raven", default, again.transform);
+        again.ravenShadow = Make("shadow", default, again.transform).AddComponent<SpriteRenderer>();
+        restarted.SetActive(true);
+        Assert.False(again.raven.activeSelf || again.ravenShadow.enabled);
     }
 }

@@ -512,39 +512,6 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void DraggingTheMinuteHandSetsTheIntroClockInWholeMinutes()
-    {
-        Unblocked();
-        MainCamera();
-        Add<Controll>("Controll");
-        var go = Make("Clock");
-        go.SetActive(false);
-        var clock = go.AddComponent<Clock>();
-        var hand = Make("MinuteHand", default, go.transform);
-        var box = hand.AddComponent<BoxCollider>();
-        box.center = new Vector3(0, 1, 0); box.size = new Vector3(0.3f, 2, 0.1f);
-        var handles = go.AddComponent<ClockHandles>();
-        handles.clock = clock;
-        handles.minuteHandle = new ClockHandles.Handle { transform = hand.transform };
-        handles.hourHandle = new ClockHandles.Handle { transform = Make("HourHand", default, go.transform).transform };
-        go.AddComponent<ClockHandDrag>().minuteHand = hand.transform;
-        var sw = Add<IntroSceneSwitch>("SceneSwitch");
-        sw.clock = clock;
-        sw.triggertime = new Clock.Time(0, 15);
-        go.SetActive(true);
-        UnityHost.Frame();
-        Assert.False(sw.ItsTheRightTime);
-
-        // from the hand's tip round to just past a quarter past
-        var dir = Quaternion.Euler(0, 0, -93) * Vector3.up;
-        UnityHost.Drag(ScreenOf(new Vector3(0, 1.5f, 0)), ScreenOf(dir * 1.5f), 20);
-        UnityHost.Frame(5);
-
-        Assert.Equal(90f, clock.minuteAngle, 2);
-        Assert.True(sw.ItsTheRightTime);
-    }
-
-    [Fact]
     public void J015_SolvingTheIntroClockStrikesShakesAndDivesIntoHub1()
     {
         Unblocked();
@@ -574,6 +541,11 @@ public class StartTests : GameTest
         intro.clock = Make("Clock", default, go.transform).AddComponent<Clock>();
         intro.drag = intro.clock.gameObject.AddComponent<ClockHandDrag>();
         intro.drag.minuteHand = Make("MinuteHand", default, intro.clock.transform).transform;
+        intro.drag.minuteHand.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 2, 0.1f);
+        var hands = intro.clock.gameObject.AddComponent<ClockHandles>();
+        hands.clock = intro.clock;
+        hands.minuteHandle = new ClockHandles.Handle { transform = intro.drag.minuteHand };
+        hands.hourHandle = new ClockHandles.Handle { transform = Make("HourHand", default, intro.clock.transform).transform };
         intro.clockBody = intro.clock.transform;
         intro.clockLid = Make("Lid", default, go.transform).AddComponent<RotateLid>();
         intro.clockLid.transform.localEulerAngles = new Vector3(0, 200, 0);
@@ -593,13 +565,21 @@ public class StartTests : GameTest
         go.SetActive(true);
         var sw = Add<IntroSceneSwitch>("SceneSwitch");
         sw.clock = intro.clock;
+        sw.triggertime = new Clock.Time(0, 30);
         sw.room = intro;
-        UnityHost.Frame();
+        MainCamera();
+        Add<Controll>("Controll");
+        UnityHost.Seconds(0.5f); // the fade-in lets taps through
         Assert.True(intro.faceLaerke.activeSelf);
         Assert.False(intro.faceAmalie.activeSelf);
         Assert.Same(intro.laerke, intro.lid.GetComponent<MeshRenderer>().sharedMaterial);
 
-        sw.ClockIsSolved();
+        // round to just past a quarter past (a wrong time): the hand stops on the whole minute
+        UnityHost.Drag(ScreenOf(new Vector3(0, 0.8f, 0)), ScreenOf(Quaternion.Euler(0, 0, -93) * Vector3.up * 0.8f));
+        UnityHost.Frame(5);
+        Assert.Equal(90f, intro.clock.minuteAngle, 2);
+        Assert.False(Posted("intro_clock_strike"));
+        UnityHost.Drag(ScreenOf(new Vector3(0.8f, 0, 0)), ScreenOf(new Vector3(-0.05f, -0.8f, 0))); // to half past, let go
         Assert.True(Posted("intro_clock_strike") && Posted("intro_start_falling_into_clock"));
         Assert.False(intro.drag.enabled);
         UnityHost.Seconds(1.1f);

@@ -21,6 +21,12 @@ public class IntroSceneSwitch : MonoBehaviour
 		}
 	}
 
+	private void Update()
+	{
+		if (!Input.GetMouseButton(0) && ItsTheRightTime)
+			ClockIsSolved();
+	}
+
 	public void ClockIsSolved()
 	{
 		if (triggered)

@@ -20,6 +20,7 @@ public class RoomManager : QuameVioSingleton<RoomManager>
 
     public static void ChangeRoom(Room.Name from, Room.Name to)
     {
+        Inst.StopAllCoroutines();
         Inst.StartCoroutine(Inst.ChangeAnim(Inst.GetRoom(from), Inst.GetRoom(to)));
     }
 
@@ -46,8 +47,8 @@ public class RoomManager : QuameVioSingleton<RoomManager>
         from.FadedOut();
 
         from.gameObject.SetActive(false);
-        to.gameObject.SetActive(true);
         ActiveRoom = to.RoomName;
+        to.gameObject.SetActive(true);
         if (onRoomChange != null)
         {
             onRoomChange(ActiveRoom);

@@ -41,6 +41,7 @@ public class DragCalendarDoor : MonoBehaviour
             || doorIdentifier == DoorIdentifier.PostBoxC && CombinationManager.DoorOpenC)
         {
             transform.localRotation = Quaternion.Euler(0f, 111f, 0f);
+            minAng = maxAng = 111f;
         }
     }
     private void OnEnable()
@@ -107,6 +108,8 @@ public class DragCalendarDoor : MonoBehaviour
     IEnumerator RotateOpen()
     {
         isAnimating = true;
+        clicked = false;
+        minAng = maxAng = 111f;
         var time = 0f;
         while (time < 1f)
         {

@@ -67,7 +67,7 @@ public class Fade : QuameVioSingleton<Fade>
             lerp += Time.deltaTime * fadeSpeed;
             float vis = Inst.fadeCurve.Evaluate(fadeIn ? 1f - lerp : lerp);
 
-            Inst.visibility = Mathf.SmoothStep(startValue, endValue, vis);
+            Inst.visibility = Mathf.SmoothStep(startValue, endValue, fadeIn ? 1f - vis : vis);
 
             Inst.spriteRenderer.material.SetColor(GradientColor, Color.Lerp(tintColor, toColor, vis));
             yield return null;

@@ -14,6 +14,7 @@ public class FadeToBlack : MonoBehaviour
     public float fadeOutTime = 3.0f;
     public float delayToFadeOut = 5;
     public float delayToFadeIn = 5;
+    private bool loading;
 
     private void Awake()
     {
@@ -41,21 +42,22 @@ public class FadeToBlack : MonoBehaviour
     public IEnumerator FadeIn()
     {
         float fade = 0.0f;
-        while (true)
+        float startTime = Time.time;
+            
+        while (fade < 1.0f)
         {
-            float startTime = Time.time;
-            
-            while (fade < 1.0f)
-            {
-                fade = Mathf.Lerp(0.0f, 1.0f, (Time.time - startTime) / fadeInTime);
-                spriteColor.a = fade;
-                sprite.color = spriteColor;
-                yield return null;
-            }
-            
-            fade = 1.0f;
+            fade = Mathf.Lerp(0.0f, 1.0f, (Time.time - startTime) / fadeInTime);
             spriteColor.a = fade;
             sprite.color = spriteColor;
+            yield return null;
+        }
+            
+        fade = 1.0f;
+        spriteColor.a = fade;
+        sprite.color = spriteColor;
+        if (!loading)
+        {
+            loading = true;
             yield return sceneChanger.SceneLoader();
         }
     }
