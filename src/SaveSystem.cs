@@ -276,6 +276,7 @@ public static class SaveSystem
 		//Write
 		fileStream.Position = 0;
 		fileStream.Write(saveBytes, 0, saveBytes.Length);
+		fileStream.Flush();
 	}
 
 	#endregion

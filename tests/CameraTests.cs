@@ -89,12 +89,12 @@ public class CameraTests : GameTest
     public void J027_CinematicMoveDrivesTheHeight()
     {
         SaveSystem.Load(true);
-        var cam = Rig(0f, 10f);
+        var cam = Rig(0f, 10f, true);
         var move = Add<CinematicMove>("CinematicMove", default, cam.transform);
         move.speed = 0.5f;
         move.accelCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
         UnityHost.Frame();
-        Assert.Equal(0f, cam.transform.localPosition.y, 3);
+        Assert.Equal(10f, cam.transform.localPosition.y, 3); // starts at the top and moves down
 
         UnityHost.PressKey(KeyCode.Space);
         UnityHost.Seconds(1f);

@@ -522,7 +522,7 @@ public class InputTests : GameTest
         Assert.True(AkSoundEngine.ObjectRTPCs[weight.gameObject].ContainsKey("percentage"));
 
         DragBy(rope.transform.position, new Vector2(0, 300), 100);
-        Assert.InRange(rope.transform.position.y, 1f, 1.11f);
+        Assert.Equal(1f, rope.transform.position.y, 3);
     }
 
     [Fact]

@@ -126,6 +126,11 @@ public class SaveTests : GameTest
         Assert.Equal(3, TimeCounter.SecondsPlayed);
         Assert.Equal(0, TimeCounter.Minutes);
 
+        var onDisk = new byte[1024]; // what the disk holds if the program ends now is what the next start finds
+        using (var file = new FileStream(SaveFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) file.Read(onDisk, 0, onDisk.Length);
+        SaveSystem.ToggleFileStream(false);
+        File.WriteAllBytes(SaveFile, onDisk);
+        SaveSystem.ToggleFileStream(true);
         TimeCounter.SecondsPlayed = 0;
         SaveSystem.Load(false);
         Assert.Equal(3, TimeCounter.SecondsPlayed);

@@ -35,12 +35,12 @@ public class Drag : MonoBehaviour
                 var yComp = mousePos.y - startMousePos.y;
                 startMousePos = mousePos;
 
+                var targetPos = new Vector3(transform.position.x, transform.position.y + yComp, transform.position.z);
+                transform.position = Vector3.Lerp(transform.position, targetPos, speed * Time.deltaTime);
+
                 var theadethpPos = transform.position;
                 theadethpPos.y = Mathf.Clamp(theadethpPos.y, min, max);
                 transform.position = theadethpPos;
-
-                var targetPos = new Vector3(transform.position.x, transform.position.y + yComp, transform.position.z);
-                transform.position = Vector3.Lerp(transform.position, targetPos, speed * Time.deltaTime);
             }
         }
 

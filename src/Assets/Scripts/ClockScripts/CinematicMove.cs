@@ -14,6 +14,7 @@ public class CinematicMove : MonoBehaviour
 		var vertCam = transform.parent.GetComponent<VerticalSwipeCam>();
 		vertCam.cimematicMove = this;
 		startingAtTop = vertCam.startingAtTop;
+		lerp = startingAtTop ? 1 : 0;
 	}
 
 	public float GetLerp() {
