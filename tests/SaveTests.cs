@@ -127,7 +127,7 @@ public class SaveTests : GameTest
         Assert.Equal(0, TimeCounter.Minutes);
 
         var onDisk = new byte[1024]; // what the disk holds if the program ends now is what the next start finds
-        using (var file = new FileStream(SaveFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) file.Read(onDisk, 0, onDisk.Length);
+        using (var file = new FileStream(SaveFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)) file.ReadExactly(onDisk);
         SaveSystem.ToggleFileStream(false);
         File.WriteAllBytes(SaveFile, onDisk);
         SaveSystem.ToggleFileStream(true);
