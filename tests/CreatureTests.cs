@@ -161,15 +161,14 @@ public class CreatureTests : GameTest
         tail.tails = new[] { new GameObject("tail").transform };
         tail.tails[0].SetParent(puppet.transform, false);
 
-        var hub = Make("HubRaven");
-        hub.SetActive(false);
-        var engine = hub.AddComponent<RavenEngine>();
-        engine.ravenPrefab = prefab;
-        engine.landingSpotGroup = Make("spots").transform;
-        engine.coolSpots = new[] { new Vector3(0, 10, 50) };
-        engine.landingSpots = new[] { new Vector3(0, 10, 50), new Vector3(50, 10, 0) };
-        engine.landing = engine.starting = engine.landingAngle = engine.startingAngle = new AnimationCurve();
-        hub.SetActive(true);
+        var engine = Wired<RavenEngine>("HubRaven", e => // the hub's scene wakes and the engine makes the raven
+        {
+            e.ravenPrefab = prefab;
+            e.landingSpotGroup = Make("spots").transform;
+            e.coolSpots = new[] { new Vector3(0, 10, 50) };
+            e.landingSpots = new[] { new Vector3(0, 10, 50), new Vector3(50, 10, 0) };
+            e.landing = e.starting = e.landingAngle = e.startingAngle = new AnimationCurve();
+        });
         var anim = engine.anim;
 
         UnityHost.Seconds(1);
