@@ -18,17 +18,6 @@ public class CreatureTests : GameTest
 
     static bool Posted(string name, GameObject on = null) { return Count(name, on) > 0; }
 
-    // A scene object wired while inactive and then woken, as a scene load does.
-    static T Wired<T>(string name, Action<T> wire, Vector3 position = default, Transform parent = null) where T : Component
-    {
-        var go = Make(name, position, parent);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        wire(c);
-        go.SetActive(true);
-        return c;
-    }
-
     static Transform[] Bones(string name, int n, Transform parent)
     {
         return Enumerable.Range(0, n).Select(i => Make(name + i, default, parent).transform).ToArray();

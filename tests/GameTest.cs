@@ -40,6 +40,17 @@ public abstract class GameTest : IDisposable
         return Make(name, position, parent).AddComponent<T>();
     }
 
+    // A scene object wired while inactive and then woken, as a scene load does.
+    protected static T Wired<T>(string name, Action<T> wire, Vector3 position = default, Transform parent = null) where T : Component
+    {
+        var go = Make(name, position, parent);
+        go.SetActive(false);
+        var c = go.AddComponent<T>();
+        wire(c);
+        go.SetActive(true);
+        return c;
+    }
+
     // A perspective main camera at z = -10 looking along +z.
     protected static Camera MainCamera(Vector3? position = null)
     {

@@ -328,6 +328,14 @@ public class Level1Tests : LevelTest
         return wheel.transform;
     }
 
+    // The calendar's door opens only a crack until the calendar is solved.
+    static void Ajar(DragCalendarDoor door)
+    {
+        Box(door);
+        door.maxAng = 30;
+        door.speed = 10;
+    }
+
     CalendarManager Calendar(out Transform year, out Transform month, out Transform[] days)
     {
         Camera.main.transform.SetParent(Make("camera rig").AddComponent<VerticalSwipeCam>().transform, true);
@@ -336,9 +344,7 @@ public class Level1Tests : LevelTest
         manager.win.GetComponent<Collider>().enabled = false;
         manager.dates = Obj("dates"); manager.ticket = Obj("ticket"); manager.redundant = new[] { Obj("cover") };
         manager.dragDoor = In<DragCalendarDoor>("door", new Vector3(0, 4.5f, 0));
-        Box(manager.dragDoor);
-        manager.dragDoor.maxAng = 30; // a crack until the calendar is solved
-        manager.dragDoor.speed = 10;
+        Ajar(manager.dragDoor);
         var dayRow = T("days");
         days = Enumerable.Range(0, 7).Select(i => Make("day" + i, new Vector3(i - 3, -3, 0), dayRow).transform).ToArray();
         var marker = In<DragCalendarMarker>("marker");
@@ -381,13 +387,7 @@ public class Level1Tests : LevelTest
         CalendarManager.Solved = false;
         Reload();
         Assert.True(CalendarManager.Solved);
-        var restarted = Make("restarted level");
-        restarted.SetActive(false);
-        var reopened = Add<DragCalendarDoor>("door", new Vector3(-8, 4.5f, 0), restarted.transform);
-        Box(reopened);
-        reopened.maxAng = 30;
-        reopened.speed = 10;
-        restarted.SetActive(true);
+        var reopened = Wired<DragCalendarDoor>("door", Ajar, new Vector3(-8, 4.5f, 0)); // the level loaded again
         UnityHost.Tap(ScreenOf(reopened.transform.position));
         UnityHost.Frame(30);
         Assert.Equal(111f, reopened.transform.localEulerAngles.y, 1);

@@ -252,12 +252,11 @@ public class PuzzleTests : LevelTest
         Assert.True(ClockShopClockManager.IsSolved);
         Assert.True(ClockShopClockManager.SuckedInRaven);
 
-        var restarted = Make("restarted level"); // the level's scene loaded again: the raven stays trapped
-        restarted.SetActive(false);
-        var again = Add<RavenSpecks>("specks", default, restarted.transform);
-        again.raven = Make("raven", default, again.transform);
-        again.ravenShadow = Make("shadow", default, again.transform).AddComponent<SpriteRenderer>();
-        restarted.SetActive(true);
+        var again = Wired<RavenSpecks>("specks", s => // the level's scene loaded again: the raven stays trapped
+        {
+            s.raven = Make("raven", default, s.transform);
+            s.ravenShadow = Make("shadow", default, s.transform).AddComponent<SpriteRenderer>();
+        });
         Assert.False(again.raven.activeSelf || again.ravenShadow.enabled);
     }
 }

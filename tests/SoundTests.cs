@@ -14,17 +14,6 @@ public class SoundTests : GameTest
 
     static float Rtpc(GameObject emitter, string name) { return AkSoundEngine.ObjectRTPCs[emitter][name]; }
 
-    // A scene object wired while inactive and then woken, as a scene load does.
-    static T Wired<T>(string name, Action<T> wire, Vector3 position = default) where T : Component
-    {
-        var go = Make(name, position);
-        go.SetActive(false);
-        var c = go.AddComponent<T>();
-        wire(c);
-        go.SetActive(true);
-        return c;
-    }
-
     // A clock whose minute hand clicks through its SoundWheel, as the scene's Clock object holds both.
     static Clock ClickingClock(Action<SoundWheel> wire)
     {

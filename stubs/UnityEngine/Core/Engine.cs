@@ -58,7 +58,8 @@ namespace UnityEngine
         // "Mouse X"/"Mouse Y" follow the pointer: its movement in the frame, a tenth of a unit a pixel.
         public static float GetAxis(string axisName)
         {
-            if (axisName == "Mouse X" || axisName == "Mouse Y") return (axisName == "Mouse X" ? mouseDelta.x : mouseDelta.y) * 0.1f;
+            if (axisName == "Mouse X") return mouseDelta.x * 0.1f;
+            if (axisName == "Mouse Y") return mouseDelta.y * 0.1f;
             return axes.TryGetValue(axisName, out var v) ? v : 0f;
         }
     }
