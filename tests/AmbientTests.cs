@@ -127,7 +127,7 @@ public class AmbientTests : GameTest
         tree.pieces = new[] { Make("trunk", default, prefab.transform).transform, Make("top", default, prefab.transform).transform };
         tree.sortHelper = new SpriteSortHelp[0]; tree.spriteLods = new SpriteLODUpdate[0]; tree.swayAmount = tree.swaySpeed = 10;
         var pine = Sprite.Create(null, new Rect(), default);
-        var trees = Asleep<TreeAnimator>("Trees"); trees.treeTypes = new[] { pine }; trees.prefabs = new[] { prefab };
+        var trees = Asleep<TreeAnimator>("Trees"); trees.treeTypes = new[] { null, pine }; trees.prefabs = new[] { null, prefab }; // a type with no prefab first
         trees.treeGroup = Make("Pines").transform; trees.deadTrees = Make("Dead").transform;
         var placed = Add<SpriteRenderer>("pine", new Vector3(0, 0, 100), trees.treeGroup); placed.sprite = pine;
         Wake(trees); Frame(5);

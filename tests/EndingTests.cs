@@ -420,5 +420,9 @@ public class EndingTests : GameTest
         Assert.Equal(new[] { "LoadingScene", "TockAmalie" }, SceneManager.loaded);
         Assert.Equal(0f, fade.sprite.color.a, 1);
         Assert.Equal("LoadingScene", SceneManager.GetActiveScene().name);
+
+        changer.FadeIn(); // the screen is started again on the persistent objects
+        UnityHost.Seconds(12);
+        Assert.Equal(new[] { "LoadingScene", "TockAmalie", "LoadingScene", "TockAmalie" }, SceneManager.loaded);
     }
 }

@@ -121,6 +121,23 @@ public class InputTests : GameTest
     }
 
     [Fact]
+    public void J021_AVetoFromAnEarlierPressDoesNotBlockASwipeElsewhere()
+    {
+        Listen();
+        var lid = Prop<DragHorizontal>("lid");
+        lid.min = -4;
+        Wake(lid);
+        Press(Vector3.zero);
+        MoveTo(ScreenOf(Vector3.zero) + new Vector2(-16, 0)); // past the lid's 3 mm, short of a swipe: the lid vetoes swiping
+        MoveTo(ScreenOf(Vector3.zero) + new Vector2(-200, 0));
+        lid.gameObject.SetActive(false); // its room is switched off before the finger lifts
+        Release();
+        log.Clear();
+        UnityHost.Drag(new Vector2(500, 900), new Vector2(900, 900));
+        Assert.Equal(new[] { "swipeStart", "swipeStop" }, log);
+    }
+
+    [Fact]
     public void J022_TapUpColliderReactsOnlyToATapStartedOnIt()
     {
         controll.swipeActivationMillimeter = controll.swipeActivationTime = 1000f; // nothing turns into a swipe
@@ -399,6 +416,29 @@ public class InputTests : GameTest
         Assert.Equal(display.animObject, paper.item.instance.transform.parent);
         Assert.True(paper.item.instance.activeInHierarchy);
         Assert.Equal(new Vector2(300, 400), display.button.rectTransform.sizeDelta);
+    }
+
+    [Fact]
+    public void J030_ItemsWithoutAHideGroupShowAndGoBack()
+    {
+        var display = Display();
+        var prefab = UnityHost.Prefab("paperView");
+        Make("page", default, prefab.transform);
+        var letter = Prop<ClickAndShowUIItem>("letter");
+        letter.uiItem = Poses(new UIItemDisplay.Item(), null);
+        var paper = Prop<DragPaper>("paper", new Vector3(3, 0, 0));
+        paper.item = Poses(new UIItemDisplay.Complex_UIItem { prefab = prefab }, null);
+        Wake(letter, paper);
+
+        foreach (var at in new[] { letter.transform.position, paper.transform.position })
+        {
+            TapAt(at);
+            Seconds(0.6f);
+            Assert.Equal(50f, display.animObject.anchoredPosition.y, 2);
+            UnityHost.Tap(new Vector2(100, 100));
+            Seconds(0.4f);
+            Assert.False(UIItemDisplay.IsVisible || UIItemDisplay.IsAnimating);
+        }
     }
 
     [Fact]

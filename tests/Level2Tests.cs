@@ -326,6 +326,20 @@ public class Level2Tests : LevelTest
     }
 
     [Fact]
+    public void J069_TheCutSceneEndsWhenTheBasementIsSwitchedOffDuringIt()
+    {
+        var crash = Barrel(out var bottom, out var fall);
+        for (int i = 0; i < 40; i++) TapOn(crash.barrel);
+        UnityHost.Seconds(0.8f); // the bottom has hit the floor; the clock's 3.5 s animation runs
+        Assert.True(Posted("_01well_chest_lever_impact") && CutScene.IsPlaying);
+        scene.SetActive(false);
+        UnityHost.Seconds(4f);
+        scene.SetActive(true);
+        Assert.False(CutScene.IsPlaying);
+        Assert.False(bottom.clockAnimator.enabled);
+    }
+
+    [Fact]
     public void J069_OpenedBarrelIsRestoredOnLoad()
     {
         BarrelCrash.OpenBottom = true;

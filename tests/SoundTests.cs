@@ -64,16 +64,20 @@ public class SoundTests : GameTest
     }
 
     [Fact]
-    public void J108_TheDelayedSoundNeverFiresOnADesktopBuildUnlessForced()
+    public void J108_TheDelayedSoundFiresOnADesktopBuildOnlyWhenAskedTo()
     {
         var sfx = Wired<TriggerSoundEvent>("Sfx", t =>
         {
             t.eventName = "door_creak";
             t.delay = 0.5f;
-            t.triggerOnDesktop = t.triggerOnDevice = true;
+            t.triggerOnDevice = true;
         });
-        UnityHost.Seconds(2);
+        var desk = Wired<TriggerSoundEvent>("DeskSfx", t => { t.eventName = "door_creak"; t.delay = 0.5f; t.triggerOnDesktop = true; });
+        UnityHost.Seconds(0.4f);
         Assert.False(Posted("door_creak"));
+        UnityHost.Seconds(2);
+        Assert.False(Posted("door_creak", sfx.gameObject));
+        Assert.True(Posted("door_creak", desk.gameObject));
 
         sfx.Trigger(true);
         Assert.True(Posted("door_creak", sfx.gameObject));
@@ -141,7 +145,7 @@ public class SoundTests : GameTest
         hour.LightOn();
         var ticking = Add<PlayTickingSound>("Ticking");
         ticking.TickingSound();
-        var strike = Add<PlayClockStrikeSound>("TowerClock");
+        var strike = Add<PlayTowerClockStrike>("TowerClock");
         strike.ClockStrike();
         Wired<PlayGunfire>("Gun", g => g.wwiseEvent = "gunfire");
         UnityHost.Frame();

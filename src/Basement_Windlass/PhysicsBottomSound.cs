@@ -15,6 +15,10 @@ public class PhysicsBottomSound : MonoBehaviour {
         if (playingAnim) SetAnim();
     }
 
+    void OnDisable() {
+        if (playingAnim) CutScene.IsPlaying = false;
+    }
+
     public void SetAnim() {
         clockAnimator.playbackTime = anim.length;
         clockAnimator.Update(anim.length);

@@ -70,7 +70,7 @@ public class TriggerSoundEvent : MonoBehaviour
 		#endif
 
 		// Desktop
-		if (isBolt && triggerOnDesktop)
+		if (!isDevice && triggerOnDesktop)
 		{
 			return true;
 		}

@@ -59,6 +59,7 @@ public class FadeToBlack : MonoBehaviour
         {
             loading = true;
             yield return sceneChanger.SceneLoader();
+            loading = false;
         }
     }
 

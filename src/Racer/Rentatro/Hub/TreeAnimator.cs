@@ -57,9 +57,9 @@ public class TreeAnimator : QuameVioSingleton<TreeAnimator> {
 
         treeAnims = new List<List<TreeAnim>>(treeTypes.Length);
         for (int g = 0; g < treeAnims.Capacity; g++) {
+            treeAnims.Add(new List<TreeAnim>(100));
             if (prefabs[g] == null) continue;
 
-            treeAnims.Add(new List<TreeAnim>(100));
             for (int w = 0; w < treeAnims[g].Capacity; w++) {
                 treeAnims[g].Add(Instantiate(prefabs[g]).GetComponent<TreeAnim>());
                 treeAnims[g][w].Setup();

@@ -33,7 +33,8 @@ public class UIItemDisplay : QuameVioSingleton<UIItemDisplay>
             float rgb = Mathf.Lerp(0.50f, 1f, vis);
             image.color = new Color(rgb, rgb, rgb, vis);
 
-            hideThis.SetVisibility(1f - Mathf.Clamp01(vis * 4f));
+            if (hideThis != null)
+                hideThis.SetVisibility(1f - Mathf.Clamp01(vis * 4f));
         }
         public override bool ReadyToClickAway { get { return true; } }
         public override Vector2 GetSize() { return image.rectTransform.sizeDelta; }
@@ -67,7 +68,8 @@ public class UIItemDisplay : QuameVioSingleton<UIItemDisplay>
             if (anim != null)
                 anim.SetVisibility(vis);
 
-            hideThis.SetVisibility(1f - Mathf.Clamp01(vis * 4f));
+            if (hideThis != null)
+                hideThis.SetVisibility(1f - Mathf.Clamp01(vis * 4f));
         }
 
         public override bool ClickedCanFade() { return (anim == null) || anim.ClickedCanFade(); }
@@ -159,6 +161,7 @@ public class UIItemDisplay : QuameVioSingleton<UIItemDisplay>
     {
         if (IsVisible)
         {
+            callCounter++;
             IsVisible = false;
             image.gameObject.SetActive(false);
             bg.SetActive(false);

@@ -84,6 +84,7 @@ public class Controll : QuameVioSingleton<Controll>
                 swiping = false;
                 canSwipe = true;
                 currentBlock = BlockType.None;
+                swipeForbid = null;
                 startPos = Input.mousePosition;
                 swipeActivationCount = 0f;
                 SwipedALot = false;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class ClockPuzzleSoundsLaerke : MonoBehaviour
+public class PlayPuzleSoundsLarke : MonoBehaviour
 {
     public void PlayLampOn()
     {

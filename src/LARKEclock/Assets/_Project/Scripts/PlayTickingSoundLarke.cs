@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlayTickSoundLaerke : MonoBehaviour
+public class PlayTickingSoundLarke : MonoBehaviour
 {
     public void PlaySound()
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class PlayClockStrikeSound : MonoBehaviour
+public class PlayTowerClockStrike : MonoBehaviour
 {
 
     public void ClockStrike()
