@@ -61,7 +61,7 @@ public class AmbientTests : GameTest
         Seconds(0.5f); float peak = lantern.transform.localScale.x;
         Seconds(0.5f);
         Assert.Equal(new[] { 2f, 1f }, new[] { peak, lantern.transform.localScale.x }.Select(Mathf.Round));
-        Near(new Vector3(1, Mathf.Sin(1), 0), wave.cubes[1].position); // amplitude 1, z forced 0
+        Near(new Vector3(1, Mathf.Sin(1), 3), wave.cubes[1].position); // amplitude 1, depth kept
     }
 
     [Fact]

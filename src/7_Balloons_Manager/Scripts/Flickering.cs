@@ -15,6 +15,11 @@ public class Flickering : MonoBehaviour
         sR = GetComponent<SpriteRenderer>();
     }
 
+    private void OnDisable()
+    {
+        isFlickering = false;
+    }
+
     private void Update()
     {
         if (!isFlickering && UnityEngine.Random.value >= flickerActivate)

@@ -43,7 +43,7 @@ public class TreeAnim : MonoBehaviour {
         for (int t = 0; t < pieces.Length; t++) {
             scale[t] = pieces[t].localScale.x;
         }
-        randomSeed = Random.Range(0, 1);
+        randomSeed = Random.Range(0f, 1f);
     }
 
     public void AnimUpdate(float animTime, float windDir, bool newSet = false)

@@ -24,10 +24,10 @@ public class WindAndForce : QuameVioSingleton<WindAndForce> {
 
         if (Mathf.Abs(diff) > 60 * 36) {
             if (clock.minuteAngle > 60 * 36) {
-                diff = (60 * 36 * 2) - clock.MinuteAngle - oldAngle;
+                diff = clock.MinuteAngle - oldAngle - (60 * 36 * 2);
             }
             else {
-                diff = clock.MinuteAngle - ((60 * 36 * 2) - oldAngle);
+                diff = clock.MinuteAngle + ((60 * 36 * 2) - oldAngle);
             }
         }
 

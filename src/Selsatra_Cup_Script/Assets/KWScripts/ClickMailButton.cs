@@ -57,7 +57,8 @@ public class ClickMailButton : MonoBehaviour
 						buttonOff.SetActive(false);
 					}	
 				}
-                Singleton<AudioManager>.Instance.TriggerEvent("pb_button_release_wrong", gameObject);
+				if (!isButton || !isSolved)
+					Singleton<AudioManager>.Instance.TriggerEvent("pb_button_release_wrong", gameObject);
 			}
 
             buttonOn.SetActive(true);

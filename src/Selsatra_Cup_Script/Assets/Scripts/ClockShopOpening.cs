@@ -13,6 +13,11 @@ public class ClockShopOpening : TapUpCollider
         shopDoor.enabled = IsOpen;
     }
 
+    protected override void OnEnabled()
+    {
+        if (IsOpen) myCollider.enabled = false;
+    }
+
     protected override void TapReaction()
     {
         if (!HasSecretKey)

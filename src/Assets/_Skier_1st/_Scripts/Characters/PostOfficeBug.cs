@@ -125,6 +125,7 @@ public class PostOfficeBug : TapDownCollider
             t += Time.deltaTime * 0.175f;
             animTime += Time.deltaTime;
             windyAngle += Time.deltaTime * 320f;
+            windy.localRotation = Quaternion.AngleAxis(windyAngle, Vector3.up);
 
             bugAngler.position = Vector3.Lerp(posA.position, posB.position, Mathf.SmoothStep(0f, 1f, t)) + Vector3.right * steerCurve.Evaluate(t) * steerAmount;
             bugAngler.localEulerAngles = euler + Vector3.right * steerRotCurve.Evaluate(t) * steerRotAmount;

@@ -14,6 +14,7 @@ public class MothMovement : MonoBehaviour
     private void OnEnable()
     {
         curPos = moth.position;
+        newPos = false;
     }
 
     void Update()

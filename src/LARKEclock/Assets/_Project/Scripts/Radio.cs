@@ -152,7 +152,7 @@ public class Radio : MonoBehaviour
             {
                 percentageValNew = 0.9f;
             }
-            if (percentageVal > 100)
+            if (percentageVal > 150)
             {
                 percentageValNew = 1;
             }

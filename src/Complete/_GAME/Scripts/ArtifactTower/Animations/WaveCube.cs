@@ -19,7 +19,7 @@ public class wavecube : MonoBehaviour
 		{
 			Vector3 position = cubes[i].transform.position;
 			float amplitude = amount * ((float)i / (float)cubes.Length);
-			cubes[i].transform.position = new Vector3(position.x, Mathf.Sin(animTime + (float)i * timeShift) * amplitude);
+			cubes[i].transform.position = new Vector3(position.x, Mathf.Sin(animTime + (float)i * timeShift) * amplitude, position.z);
 		}
 	}
 }

@@ -105,7 +105,7 @@ public class SteamMachine : MonoBehaviour {
     void Update() {
         Quaternion prev = rot;
         float deg = 0;
-        if (running) {
+        if (running && !touching) {
             float speed = -runSpeed * Time.deltaTime;
             Quaternion increment = Quaternion.AngleAxis(speed, Vector3.forward);
             rot *= increment;
@@ -122,6 +122,7 @@ public class SteamMachine : MonoBehaviour {
                 }
                 Vector3 dir = GetTouchDir;
                 if (fingerDistanceBreak && dir.sqrMagnitude > breakDistance * breakDistance) {
+                    Singleton<AudioManager>.Instance.TriggerEvent("steam_wheel_turn_stop", gameObject);
                     touching = false;
                     return;
                 }

@@ -83,6 +83,7 @@ public class SteamTrail : MonoBehaviour {
 
     void CreateMesh() {
         time = 0;
+        if (mesh != null) Destroy(mesh);
         mesh = new Mesh();
 
         points = new Vector3[5 * steps];
