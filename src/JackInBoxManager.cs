@@ -148,9 +148,12 @@ public class JackInBoxManager : MonoBehaviour {
 
     IEnumerator RotateBack()
     {
-        float step = speed * Time.deltaTime;
-        boxHandle.transform.rotation = Quaternion.RotateTowards(boxHandle.transform.rotation, targetHandle.transform.rotation, step);
-        yield return null;
+        while (boxHandle.transform.rotation != targetHandle.transform.rotation)
+        {
+            float step = speed * Time.deltaTime;
+            boxHandle.transform.rotation = Quaternion.RotateTowards(boxHandle.transform.rotation, targetHandle.transform.rotation, step);
+            yield return null;
+        }
     }
 
     //A scare incase it's seen as a jumpscare

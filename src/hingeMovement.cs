@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class hingemovement : MonoBehaviour {
+public class hingeMovement : MonoBehaviour {
     
     public float forceAmount = 100f;
 	

@@ -24,11 +24,10 @@ public class AmbientTests : GameTest
     }
 
     // The level's sorter: at distance 10 (min) in front, at 100 (max) behind.
-    static void Sorter(Transform level)
+    static void Sorter(Transform level, float min = 10, float max = 100)
     {
-        Static<SortRenderers>("setup", false);
         var s = Asleep<SortRenderers>("Sorter", default, level);
-        s.min = Make("min", new Vector3(0, 0, 10)).transform; s.max = Make("max", new Vector3(0, 0, 100)).transform;
+        s.min = Make("min", new Vector3(0, 0, min)).transform; s.max = Make("max", new Vector3(0, 0, max)).transform;
         s.sortOnEnable = true; Wake(s);
     }
 
@@ -223,6 +222,12 @@ public class AmbientTests : GameTest
         Assert.True(near.sortingOrder > house.sortingOrder && house.sortingOrder > far.sortingOrder);
         moth.transform.position = new Vector3(0, 0, 15); Frame();
         Assert.True(moth.sortingOrder > near.sortingOrder);
+        Object.Destroy(level.gameObject); Frame(); // the next scene sorts by its own sorter's distances
+        var level2 = Make("Level2").transform;
+        var front = Add<SpriteRenderer>("front", new Vector3(0, 0, 150), level2);
+        var back = Add<SpriteRenderer>("back", new Vector3(0, 0, 190), level2);
+        Sorter(level2, 110, 200);
+        Assert.True(front.sortingOrder > back.sortingOrder);
     }
 
     [Fact]
@@ -235,6 +240,8 @@ public class AmbientTests : GameTest
         shadow.angledThing = door.transform; door.transform.localEulerAngles = new Vector3(0, 45, 0);
         Frame();
         Assert.True(hidden && rend.enabled && Mathf.Abs(shadow.angle - 45) < 0.01f);
+        Assert.Equal(Mathf.Sin(45 * Mathf.Deg2Rad), filter.mesh.vertices[1].x, 3);
+        shadow.enabled = false; shadow.enabled = true; Frame(2); // turned off and on: the shadow is still drawn
         Assert.Equal(Mathf.Sin(45 * Mathf.Deg2Rad), filter.mesh.vertices[1].x, 3);
     }
 
@@ -323,6 +330,11 @@ public class AmbientTests : GameTest
         var verts = filter.sharedMesh.vertices;
         Near(new Vector3(0, -0.5f, 0), verts[0]);
         Assert.Equal(10f, verts[19].x, 2);
+        // a bent path, point-symmetric about (10, 5): its middle lies there
+        var bent = Asleep<SimplePath>("bent"); bent.joints = new[] { Make("b0").transform, Make("b1", new Vector3(10, 0, 0)).transform,
+            Make("b2", new Vector3(10, 10, 0)).transform, Make("b3", new Vector3(20, 10, 0)).transform }; Wake(bent);
+        var mid = Add<AttachToSpline>("mid"); mid.spline = bent; mid.offset = 0.5f; Frame();
+        Near(new Vector3(10, 5, 0), mid.transform.position);
     }
 
     [Fact]
@@ -371,7 +383,7 @@ public class AmbientTests : GameTest
     public void J149_HingeTorqueChainReset()
     {
         var door = Add<Rigidbody>("door");
-        door.gameObject.AddComponent<hingemovement>().forceAmount = 10;
+        door.gameObject.AddComponent<hingeMovement>().forceAmount = 10;
         var chain = Make("chain");
         var link = Add<Rigidbody2D>("link", new Vector3(0, -1, 0), chain.transform);
         chain.AddComponent<RigidChain2DReset>();

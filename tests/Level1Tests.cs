@@ -314,6 +314,19 @@ public class Level1Tests : LevelTest
         Assert.False(Posted("ama_gunshot") || jack.map.activeSelf);
     }
 
+    [Fact]
+    public void J058_LetGoTheHandleTurnsBackToRest()
+    {
+        var jack = OldJackBox(out _, out var crank);
+        jack.boxHandle = Obj("box handle"); jack.boxHandle.transform.rotation = Quaternion.Euler(0, 0, 90); // left a quarter turned
+        Wake();
+
+        Circle(crank.position, 0.4f, 20, 90, 0); // a short turn, let go
+        UnityHost.Seconds(1.5f);
+
+        Assert.True(jack.boxHandle.transform.rotation == jack.targetHandle.transform.rotation);
+    }
+
     // ---------- J059 calendar ----------
 
     // A wheel whose right number comes under its trigger after one segment anticlockwise.

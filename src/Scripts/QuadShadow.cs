@@ -31,7 +31,7 @@ public class QuadShadow : MonoBehaviour
 		meshFilter.mesh = mesh;
 	}
 
-	private void OnDisable()
+	private void OnDestroy()
 	{
 		if (mesh != null)
 			Destroy(mesh);

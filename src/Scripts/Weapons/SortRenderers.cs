@@ -19,6 +19,7 @@ public class SortRenderers :QuameVioSingleton<SortRenderers> {
 	static bool setup = false;
 
 	void Awake() {
+		setup = false;
 		if(sortOnEnable)
 			CalculateSortingOrder();
 		else

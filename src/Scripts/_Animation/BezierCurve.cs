@@ -65,7 +65,7 @@ public class BezierSegment {
 
 	public void Calc_Length() {
 		length = 0f;
-		for (var i = 0; i < 5; i++) {
+		for (var i = 0; i < 4; i++) {
 			var p = Get_BezierPoint(i * 0.25f);
 			var n = Get_BezierPoint((i + 1) * 0.25f);
 			length += Vector2.Distance(p, n);
