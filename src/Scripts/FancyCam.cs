@@ -143,17 +143,23 @@ public class FancyCam : QuameVioSingleton<FancyCam> {
         if (Input.GetKeyDown(KeyCode.F11)) {
             Debug.Log("Saving State");
             SaveSystem.ToggleFileStream(false);
-            System.IO.File.WriteAllBytes(Application.persistentDataPath + "/savegameCopy.tkt",
-                                         System.IO.File.ReadAllBytes(Application.persistentDataPath + "/savegame.tkt"));
-            SaveSystem.ToggleFileStream(true);
+            try {
+                System.IO.File.WriteAllBytes(Application.persistentDataPath + "/savegameCopy.tkt",
+                                             System.IO.File.ReadAllBytes(Application.persistentDataPath + "/savegame.tkt"));
+            } finally {
+                SaveSystem.ToggleFileStream(true);
+            }
         }
 
         if (Input.GetKeyDown(KeyCode.F12)) {
             Debug.Log("Loading State");
             SaveSystem.ToggleFileStream(false);
-            System.IO.File.WriteAllBytes(Application.persistentDataPath + "/savegame.tkt",
-                                         System.IO.File.ReadAllBytes(Application.persistentDataPath + "/savegameCopy.tkt"));
-            SaveSystem.ToggleFileStream(true);
+            try {
+                System.IO.File.WriteAllBytes(Application.persistentDataPath + "/savegame.tkt",
+                                             System.IO.File.ReadAllBytes(Application.persistentDataPath + "/savegameCopy.tkt"));
+            } finally {
+                SaveSystem.ToggleFileStream(true);
+            }
             SceneManager.LoadScene(0);
         }
         

@@ -18,6 +18,7 @@ public class FlickeringLight : MonoBehaviour
 
     public void StartFlickering()
     {
+        StopAllCoroutines();
         StartCoroutine(Flicker());
     }
 

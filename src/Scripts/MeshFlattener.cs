@@ -52,6 +52,12 @@ public class MeshFlattener : MonoBehaviour
 		checkOffset = float.MaxValue;
 	}
 
+	private void OnDestroy()
+	{
+		for (int i = 0; i < meshes.Length; i++)
+			Destroy(meshes[i]);
+	}
+
 	private void LateUpdate()
 	{
 		bool needsToWarp = checkScale != scale ||

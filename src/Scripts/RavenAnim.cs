@@ -73,6 +73,8 @@ public class RavenAnim : MonoBehaviour
 			// touching down: the legs reach forward on the way
 			if (goal == 0f)
 				landing = Mathf.Sin(Mathf.Clamp01(time) * Mathf.PI);
+			else
+				landing = Mathf.Min(landing, 1f - Mathf.Clamp01(time));
 
 			yield return null;
 		}

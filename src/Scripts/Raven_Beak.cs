@@ -40,6 +40,11 @@ public class Raven_Beak : MonoBehaviour
 		crawTime = Time.realtimeSinceStartup + Random.Range(crawRange.x, crawRange.y);
 	}
 
+	private void OnDisable()
+	{
+		crawing = false;
+	}
+
 	void Update()
 	{
 		beakControll.localRotation = Quaternion.AngleAxis(Mathf.SmoothStep(0f, maxBeakRot, lerp), Vector3.forward);

@@ -13,7 +13,7 @@ public class Raven_LegFeathers : MonoBehaviour
 		transform.localEulerAngles = new Vector3(0f, 0f, angle * -0.35f);
 
 		float scaleY = 1f + Mathf.Sin((Time.realtimeSinceStartup * 15f) + animOffset) * 0.01f;
-		float scaleX = 1f - (1f - scaleY);
+		float scaleX = 1f + (1f - scaleY);
 
 		transform.localScale = new Vector3(scaleX, scaleY, 1f);
 	}
