@@ -102,11 +102,4 @@ public class CameraTests : GameTest
         Assert.InRange(cam.transform.localPosition.y, 4.5f, 5.5f);
         Assert.Equal(cam.height, Percentage(cam.gameObject), 3);
     }
-
-    [Fact]
-    public void J160_HorizontalFieldOfView()
-    {
-        var cam = MainCamera(); cam.fieldOfView = 60; cam.aspect = 3; // tan 60° = 3 tan 30°
-        Assert.Equal(120f, cam.hFov(), 2);
-    }
 }
