@@ -350,6 +350,19 @@ public class AmbientTests : GameTest
     }
 
     [Fact]
+    public void J146_SpiralBandJoinsEachPointToTheNext()
+    {
+        var spiral = Asleep<Spiral>("Spiral");
+        spiral.gameObject.AddComponent<MeshFilter>();
+        spiral.pointsCount = 3; spiral.radius = 1; spiral.width = 0.1f; spiral.radPow = spiral.widthPow = 1;
+        spiral.fade = spiral.tex = Line();
+        Wake(spiral); Frame();
+        var mesh = spiral.GetComponent<MeshFilter>().mesh;
+        Assert.Equal(3, mesh.triangles[12]); // the second quad starts at the second point's first vertex
+        Assert.All(mesh.triangles, t => Assert.InRange(t, 0, mesh.vertexCount - 1));
+    }
+
+    [Fact]
     public void J147_LightsLampsAndGate()
     {
         var lights = Add<EnableClockLights>("ClockLights"); lights.maxScale = Vector3.one;

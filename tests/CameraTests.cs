@@ -54,6 +54,11 @@ public class CameraTests : GameTest
         Assert.False(VerticalSwipeCam.AnimatingCam);
         Assert.Equal(0f, cam.transform.localPosition.y, 3);
         Assert.Equal(0f, Percentage(cam.gameObject), 3);
+
+        cam.AnimateToHeight(1f);
+        UnityHost.Frame();
+        cam.gameObject.SetActive(false); // the room is left while it eases
+        Assert.False(Controll.IsBlocked);
     }
 
     [Fact]

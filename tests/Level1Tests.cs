@@ -111,6 +111,7 @@ public class Level1Tests : LevelTest
         Vector3 wheelPoint = machine.pistons[0].weelPoint.position;
         UnityHost.Seconds(3.5f);
         Assert.NotEqual(wheelPoint, machine.pistons[0].weelPoint.position); // the piston runs with the wheel
+        Assert.Equal(Mathf.Sqrt(4.25f), Vector3.Distance(machine.pistons[0].weelPoint.position, machine.pistons[0].pistonPoint.position), 3); // its bar keeps its length
         Assert.Equal(2f, machine.steamTrail.meshRenderer.material.GetFloat("_Visibility"), 2);
 
         SteamMachine.IsRunning = false;
@@ -173,6 +174,17 @@ public class Level1Tests : LevelTest
         UnityHost.Seconds(2.5f);
         UnityHost.Tap(bulb);
         Assert.True(Posted("steam_bulb_touch"));
+    }
+
+    [Fact]
+    public void J055_AMothPutAwayInFlightLandsAndFreesTaps()
+    {
+        var sw = Bulb(In<SMTextManager>("text manager"));
+        Wake();
+        UnityHost.Tap(ScreenOf(sw.transform.position));
+        sw.moth.gameObject.SetActive(false); // its room is left while it flies
+        UnityHost.Frame();
+        Assert.False(Controll.IsBlocked);
     }
 
     [Fact]
@@ -391,6 +403,7 @@ public class Level1Tests : LevelTest
 
         UnityHost.Drag(ScreenOf(days[0].position), ScreenOf(days[4].position));
         UnityHost.Frame();
+        Assert.InRange(AkSoundEngine.PostedEvents.Count(e => e.name == "_01clockshop_calendar_marker"), 1, 5); // a click a day, not a frame
 
         Assert.True(CalendarManager.Solved && Posted("event_chimes"));
         Assert.True(manager == null && cover == null);

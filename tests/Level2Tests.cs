@@ -66,6 +66,9 @@ public class Level2Tests : LevelTest
         Assert.True(bells[2].anim.GetCurrentAnimatorStateInfo(0).IsName("bellRing"));
         Assert.True(BellManager.DoorOpened && Posted("gen_positive"));
         Assert.All(bells, b => Assert.True(b.solved));
+        var at = ScreenOf(bells[0].transform.position);
+        UnityHost.Drag(at, at + new Vector2(0, 200)); // a swipe that starts on a bell
+        Assert.True(door.VerticalSwipeCam.enabled);
 
         UnityHost.Seconds(2.1f);
         AssertAngle(new Vector3(0, -140, 0), door);
@@ -412,6 +415,17 @@ public class Level2Tests : LevelTest
         Assert.Equal(20, Count("intr_press_ama"));
     }
 
+    [Fact]
+    public void J071_AWrongBarrelStartsTheTapsAgain()
+    {
+        var man = OldBarrel(ClickBarrel.Barrel.Barrel1, out var click);
+        var wrong = Box("other barrel", new Vector3(3, 0, 0)).gameObject.AddComponent<ClickBarrel>();
+        wrong.barMan = man;
+        TapOn(wrong);
+        for (int i = 0; i < 20; i++) TapOn(click);
+        Assert.True(man.barrel5.activeSelf && Posted("gen_positive"));
+    }
+
     // ---------- J072 clock-shop gears (the gear that traps the raven is in PuzzleTests) ----------
 
     // Drags the finger around the object's screen point, counter-clockwise for to > from (degrees from +x).
@@ -660,6 +674,23 @@ public class Level2Tests : LevelTest
         Assert.True(Posted("pb_button_release_wrong"));
         Assert.False(CombinationManager.DoorOpenA || Posted("pb_button_release_win"));
         Assert.False(lockManager.key.activeSelf);
+    }
+
+    [Fact]
+    public void J077_AnUnsetSecondPostBoxLeavesTheButtonLocked()
+    {
+        PostBoxLock();
+        var other = In<CombinationManager>("combination B");
+        other.doorIdentifier = DoorIdentifier.PostBoxB;
+        other.cmBut = Obj("button B").AddComponent<ClickMailButton>();
+        SetRightCombination();
+        Roll(first);
+        UnityHost.Seconds(0.5f);
+        PressButton();
+        var at = ScreenOf(first.transform.position);
+        UnityHost.Drag(at, at - new Vector2(0, 259.2f)); // back on its number, with no new press
+        UnityHost.Seconds(0.5f);
+        Assert.False(CombinationManager.DoorOpenA);
     }
 
     [Fact]

@@ -310,6 +310,29 @@ public class StartTests : GameTest
     }
 
     [Fact]
+    public void J005_OnAnIPhoneTheGearShownByATapTopLeftOpensAndClosesTheMenu()
+    {
+        Application.platform = RuntimePlatform.IPhonePlayer;
+        var scene = LevelSettings();
+        var gear = scene.settings.gear;
+        gear.gameObject.layer = LayerMask.NameToLayer("Menu");
+        scene.settings.gearSprites = new Sprite[2];
+        UnityHost.Tap(new Vector2(100, 1070));
+        UnityHost.Seconds(1);
+        Assert.True(gear.enabled);
+
+        UnityHost.Tap(scene.ScreenOf(gear));
+        UnityHost.Seconds(1);
+        Assert.True(Settings.AreVisible);
+        UnityHost.Tap(scene.ScreenOf(gear));
+        UnityHost.Seconds(1);
+        Assert.False(Settings.AreVisible);
+        UnityHost.Tap(new Vector2(100, 1070)); UnityHost.Tap(new Vector2(100, 1070)); // the gear hid; show it again
+        UnityHost.Seconds(1);
+        Assert.True(gear.enabled && Quaternion.Angle(Quaternion.identity, gear.transform.localRotation) < 1); // turned back
+    }
+
+    [Fact]
     public void EscapeDoesNotOpenThePauseMenuDuringACutScene()
     {
         var scene = LevelSettings();

@@ -73,6 +73,11 @@ public class BarrelManager : MonoBehaviour
                 AudioManager.Instance.TriggerEvent("gen_positive", gameObject);
             }
         }
+        if (correctBarrel == false)
+        {
+            correctBarrel = true;
+            barrelCount = 0;
+        }
     }
 
 

@@ -14,7 +14,7 @@ public class CombinationManager : MonoBehaviour
 	
 	private int combNo;
 	private bool buttonPressed;
-	private static bool isSolved;
+	private bool isSolved;
 	
 	public static bool DoorOpenA;
 	public static bool DoorOpenB;

@@ -50,7 +50,8 @@ public class DragCalendarMarker : MonoBehaviour
         {
             if (isActive)
             {
-                transform.position = GetClosestDayPos();
+                var dayPos = GetClosestDayPos();
+                if (transform.position != dayPos) transform.position = dayPos;
 
                 if (transform.hasChanged)
                 {

@@ -84,6 +84,8 @@ public class Moth : MonoBehaviour
 			flightLerp = 1;
 			transform.position = bulb.position + bulb.rotation * bulbPoint;
 			transform.rotation = bulb.rotation * bulbAngle;
+			NoTapWhileFlying = false;
+			textMan.AddInt();
 		}
 	}
 
@@ -251,7 +253,7 @@ public class Moth : MonoBehaviour
 		int myCall = flightCall;
 
 		float time = 0;
-		if (time < 1 / 50.0f && myCall == flightCall)
+		while (time < 1 / 50.0f && myCall == flightCall)
 		{
 			time += Time.deltaTime * counterMulti;
 			float lerp = time * 50;

@@ -30,7 +30,7 @@ public class PistonAnim : MonoBehaviour
 		float wY = Mathf.Cos(rad) * aDistance;
 		weelPoint.position = wheel.position + new Vector3(wX, wY);
 
-		float pX = Mathf.Sqrt(pistonLength * pistonLength - Mathf.Abs(wX) * Mathf.Abs(wX));
+		float pX = Mathf.Sqrt(pistonLength * pistonLength - Mathf.Abs(wY) * Mathf.Abs(wY));
 		pistonPoint.position = new Vector3(weelPoint.position.x, wheel.position.y, wheel.position.z) + Vector3.right * pX;
 
 		if (pistonSprite != null)

@@ -128,8 +128,8 @@ public class Spiral : MonoBehaviour
 		}
 
 		triangles.Clear();
-		int m = pointsCount * 12;
-		for (int i = 0; i < pointsCount; i++)
+		int m = pointsCount * 3;
+		for (int i = 0; i < m; i += 3)
 		{
 			triangles.Add(R(i + 0, m));
 			triangles.Add(R(i + 3, m));

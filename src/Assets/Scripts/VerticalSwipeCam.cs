@@ -37,6 +37,7 @@ public class VerticalSwipeCam : MonoBehaviour, BackButton.IVisibleButton
         Controll.onSwipeStart -= onSwipeStart;
         Controll.onSwipeStop -= onSwipeStop;
         swiping = false;
+        AnimatingCam = false;
     }
 
     void Start()

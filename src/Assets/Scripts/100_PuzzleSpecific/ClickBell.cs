@@ -50,10 +50,10 @@ public class ClickBell : MonoBehaviour
                 {
                     bellMan.BellPressed(bell);
                 }
-                if (solved == true)
-                {
-                    _verticalSwipeHolder.enabled = true;
-                }
+            }
+            if (solved == true)
+            {
+                _verticalSwipeHolder.enabled = true;
             }
             isActive = false;
         }

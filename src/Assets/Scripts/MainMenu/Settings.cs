@@ -197,6 +197,8 @@ public class Settings : MonoBehaviour
 		gearCollider = gear.GetComponent<Collider>();
 
 		volumeSlider = GetComponent<VolumeSlider>();
+
+		isIOs = PretendToBeIOs || Application.platform == RuntimePlatform.IPhonePlayer;
 	}
 
 	private void OnEnable()
@@ -232,7 +234,7 @@ public class Settings : MonoBehaviour
 		if (collider == gearCollider)
 		{
 			AreVisible = !AreVisible;
-			StartCoroutine(TurnGear(true));
+			StartCoroutine(TurnGear(AreVisible));
 
 			if (isMain)
 			{

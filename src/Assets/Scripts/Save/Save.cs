@@ -30,7 +30,7 @@ public static class Save {
 
         public static void Write(BinaryWriter writer) {
             writer.Write(version);
-            writer.Write(language);
+            writer.Write(language ?? "");
         }
     }
 
