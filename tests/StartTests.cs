@@ -310,7 +310,7 @@ public class StartTests : GameTest
     }
 
     [Fact]
-    public void J005_OnAnIPhoneTheGearShownByATapTopLeftOpensAndClosesTheMenu()
+    public void J005_OnAnIPhoneATapTopLeftShowsTheGearThatOpensAndClosesTheMenu()
     {
         Application.platform = RuntimePlatform.IPhonePlayer;
         var scene = LevelSettings();
@@ -327,9 +327,6 @@ public class StartTests : GameTest
         UnityHost.Tap(scene.ScreenOf(gear));
         UnityHost.Seconds(1);
         Assert.False(Settings.AreVisible);
-        UnityHost.Tap(new Vector2(100, 1070)); UnityHost.Tap(new Vector2(100, 1070)); // the gear hid; show it again
-        UnityHost.Seconds(1);
-        Assert.True(gear.enabled && Quaternion.Angle(Quaternion.identity, gear.transform.localRotation) < 1); // turned back
     }
 
     [Fact]

@@ -119,6 +119,7 @@ public class BirdBeakAnim : TapUpCollider, IAllowSwiping
 		var currentTime = Time.realtimeSinceStartup;
 		if (currentTime - lastPlayTime < 1f)
 		{
+			currentCall--;
 			yield break;
 		}
 

@@ -115,7 +115,7 @@ public class DragCalendarDoor : MonoBehaviour
         {
             time += Time.deltaTime * 0.5f;
             transform.localRotation = Quaternion.Euler(0f,
-                Mathf.SmoothStep(0f, 111f, time),
+                Mathf.SmoothStep(angle, 111f, time),
                 0f);
             yield return null;
         }

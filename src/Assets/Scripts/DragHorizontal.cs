@@ -69,6 +69,8 @@ public class DragHorizontal : MonoBehaviour, IForbidSwiping
             Singleton<AudioManager>.Instance.TriggerEvent(SisterSet.Amalie?"intr_press_ama":"intr_press_lar",gameObject);
             Singleton<AudioManager>.Instance.TriggerEvent(eventWwiseStart, gameObject);
             sound = true;
+            StopAllCoroutines();
+            transform.position = fromAnchor;
             screenSpace = Camera.main.WorldToScreenPoint(transform.position);
             offset = transform.position -
                      Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, posY, screenSpace.z));

@@ -21,6 +21,7 @@ public class RotateLever : MonoBehaviour {
     void Controll_onTappedCollider(Collider collider, bool tapStart) {
         if (tapStart && !isActive && collider == col) {
             isActive = true;
+            StopAllCoroutines();
         }
     }
 

@@ -91,6 +91,7 @@ public class ClickFeedbackSlide : MonoBehaviour
 
 
         }
+        transform.position = startPos;
 
 
 

@@ -65,6 +65,7 @@ public class Sparkler : QuameVioSingleton<Sparkler>
                 for (int i = 0; i < sparks.Length; i++)
                     if (sparks[i] != null)
                         sparks[i].SetActive(false);
+                sparks = new GameObject[sparks.Length];
 
                 return true;
             }
@@ -86,7 +87,7 @@ public class Sparkler : QuameVioSingleton<Sparkler>
             float speed = Random.Range(1f, 2f);
 
             float t = 0f;
-            while (t < 1f && spark.activeInHierarchy)
+            while (t < 1f && sparks[anchorPick] == spark)
             {
                 t += Time.deltaTime * speed;
 
@@ -104,7 +105,7 @@ public class Sparkler : QuameVioSingleton<Sparkler>
                 yield return null;
             }
 
-            if (spark.activeInHierarchy)
+            if (sparks[anchorPick] == spark)
             {
                 spark.SetActive(false);
                 sparks[anchorPick] = null;

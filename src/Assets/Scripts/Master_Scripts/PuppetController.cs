@@ -127,6 +127,7 @@ public class PuppetController : MonoBehaviour
 	private void OnEnable()
 	{
 		animator.Play("PuppetJumpAnim", 0, JackBox.Solved ? 1 : 0);
+		clickablePuppet = clickablePuppet || JackBox.Solved;
 		clicky.gameObject.SetActive(clickablePuppet);
 		Controll.onTappedCollider += OnTappedCollider;
 	}

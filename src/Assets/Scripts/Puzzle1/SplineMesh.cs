@@ -56,6 +56,7 @@ public class SplineMesh : MonoBehaviour
     
     void GenerateMesh()
     {
+        if (mesh != null) Destroy(mesh);
         mesh = new Mesh();
         mesh.name = "SplineMesh";
         mF.sharedMesh = mesh;
