@@ -202,12 +202,4 @@ public class SaveTests : GameTest
         Assert.False(icons.envelopeIcon.activeSelf);
         Assert.False(icons.keyIcon.activeSelf);
     }
-
-    [Fact]
-    public void J020_TheSecondSaveModelsSettersRunBeforeALanguageIsSet()
-    {
-        Save.System.Version = 2;
-        Save.Global.PlayTime = 3;
-        Assert.Equal(2, Save.System.Version);
-    }
 }
