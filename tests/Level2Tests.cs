@@ -333,6 +333,11 @@ public class Level2Tests : LevelTest
     {
         var crash = Barrel(out var bottom, out var fall);
         for (int i = 0; i < 40; i++) TapOn(crash.barrel);
+        scene.SetActive(false); // while the paper clock falls
+        UnityHost.Seconds(2f);
+        Assert.False(CutScene.IsPlaying);
+        scene.SetActive(true);
+        Assert.True(Enabled(fall.paper2D.gameObject) && fall.minHand.GetComponent<ClockHandAnimationSound>().enabled);
         UnityHost.Seconds(0.8f); // the bottom has hit the floor; the clock's 3.5 s animation runs
         Assert.True(Posted("_01well_chest_lever_impact") && CutScene.IsPlaying);
         scene.SetActive(false);

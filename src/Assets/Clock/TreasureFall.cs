@@ -29,6 +29,8 @@ public class TreasureFall : MonoBehaviour {
     [Space(10)]
     public GameObject minHand;
     
+    bool paperFalling;
+    
     void OnEnable() {
         var c = lizardFallen ? Color.white : tint;
 
@@ -36,6 +38,15 @@ public class TreasureFall : MonoBehaviour {
         clockMR.material.SetColor(TintColor, c);
         
         lizardSprite.color = c;
+        
+        if (paperFalling) {
+            paperFalling = false;
+            PlaceClockAtEndPos();
+        }
+    }
+    
+    void OnDisable() {
+        if (paperFalling) CutScene.IsPlaying = false;
     }
     
     public void LizardFall() {
@@ -87,6 +98,7 @@ public class TreasureFall : MonoBehaviour {
     }
     
     IEnumerator PaperFalling() {
+        paperFalling = true;
         CutScene.IsPlaying = true;
         var lerp = 0f;
         
@@ -105,6 +117,7 @@ public class TreasureFall : MonoBehaviour {
         paper2D.GetComponent<Collider>().enabled = true;
         minHand.GetComponent<ClockHandAnimationSound>().enabled = true;
         CutScene.IsPlaying = false;
+        paperFalling = false;
     }
     
     static float SineOut(float lerp) {
