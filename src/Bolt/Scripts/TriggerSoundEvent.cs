@@ -63,7 +63,6 @@ public class TriggerSoundEvent : MonoBehaviour
 
 	public bool CanPlay()
 	{
-		bool isBolt = false;
 		bool isDevice = false;
 		#if UNITY_ANDROID || UNITY_IOS
 		isDevice = true;
