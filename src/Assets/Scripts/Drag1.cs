@@ -61,9 +61,9 @@ public class Drag1 : MonoBehaviour
                 var curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
                 transform.position = curPosition;
 
-                var theadeThtPos = transform.position;
-                theadeThtPos.y = Mathf.Clamp(theadeThtPos.y, min, max);
-                transform.position = theadeThtPos;
+                var clampedPos = transform.position;
+                clampedPos.y = Mathf.Clamp(clampedPos.y, min, max);
+                transform.position = clampedPos;
 
                 if (percentageVal == 0)
                 {

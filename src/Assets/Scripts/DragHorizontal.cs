@@ -96,10 +96,10 @@ public class DragHorizontal : MonoBehaviour, IForbidSwiping
                 var curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
                 transform.position = curPosition;
 
-                var theadeThtPos = transform.position;
-                theadeThtPos.x = Mathf.Clamp(theadeThtPos.x, min, max);
-                theadeThtPos.y = posY;
-                transform.position = theadeThtPos;
+                var clampedPos = transform.position;
+                clampedPos.x = Mathf.Clamp(clampedPos.x, min, max);
+                clampedPos.y = posY;
+                transform.position = clampedPos;
 
                 opening = 1f - Mathf.InverseLerp(min, max, transform.position.x);
                 
