@@ -91,9 +91,9 @@ public class DragCalendarMarker : MonoBehaviour
 
     private Vector3 GetClosestDayPos()
     {
-        var poss = new Vector3(Input.mousePosition.x, Input.mousePosition.y,
+        var screenPos = new Vector3(Input.mousePosition.x, Input.mousePosition.y,
             dayTransforms[0].position.z - Camera.main.transform.position.z);
-        var mousePosInTable = Camera.main.ScreenToWorldPoint(poss);
+        var mousePosInTable = Camera.main.ScreenToWorldPoint(screenPos);
 
         float shortestDistance = float.MaxValue;
         int closestIndex = 0;
