@@ -40,12 +40,12 @@ public class AnimateTitleText : MonoBehaviour
 
 			var onParity = meshText.GetWord(i) % 2 == (firstBright ? 0 : 1);
 
-			var takeVertexPosition = meshText.CharCenter(i) +
+			var movedCenter = meshText.CharCenter(i) +
 									 (onParity ? Vector3.up : Vector3.down) * Mathf.Sin(Time.realtimeSinceStartup * 8) * moving;
 
 			var rot = Quaternion.AngleAxis(Mathf.Sin(Time.realtimeSinceStartup * 12) * 1.2f * (onParity ? 1 : -1), Vector3.forward);
 
-			var change = takeVertexPosition - meshText.CharCenter(i);
+			var change = movedCenter - meshText.CharCenter(i);
 
 			var materialIndex = meshText.charMatIndex[i];
 
@@ -53,7 +53,7 @@ public class AnimateTitleText : MonoBehaviour
 			for (var k = vertIndex; k < vertIndex + 4; k++)
 			{
 				verts[k] = meshText.cachedMeshInfo[materialIndex].vertices[k] + change;
-				verts[k] = rot * (verts[k] - takeVertexPosition) + takeVertexPosition;
+				verts[k] = rot * (verts[k] - movedCenter) + movedCenter;
 			}
 		}
 

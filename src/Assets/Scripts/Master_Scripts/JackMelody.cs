@@ -37,12 +37,12 @@ public class JackMelody : MonoBehaviour
 
 	private void LateUpdate()
 	{
-		var projQ = transform.localRotation;
+		var rot = transform.localRotation;
 
-		var fQ = lastRot * Vector3.up;
-		var sQ = projQ * Vector3.up;
+		var lastUp = lastRot * Vector3.up;
+		var currentUp = rot * Vector3.up;
 
-		var dQ = Quaternion.FromToRotation(fQ, sQ);
+		var dQ = Quaternion.FromToRotation(lastUp, currentUp);
 
 		var angle = dQ.eulerAngles.z;
 
@@ -60,12 +60,12 @@ public class JackMelody : MonoBehaviour
 		if (currentSound != matchingSound)
 		{
 			currentSound = matchingSound;
-			var nr = "jib_music_box_part_" + (currentSound + 1).ToString("D2");
+			var eventName = "jib_music_box_part_" + (currentSound + 1).ToString("D2");
 
-			AudioManager.Instance.TriggerEvent(nr, gameObject);
+			AudioManager.Instance.TriggerEvent(eventName, gameObject);
 		}
 
-		lastRot = projQ;
+		lastRot = rot;
 	}
 
 	private int GetMatchingSound()

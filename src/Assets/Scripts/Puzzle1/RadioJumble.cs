@@ -131,11 +131,11 @@ public class RadioJumble : MonoBehaviour
             }
 
             var lerpPos = alphaVal + Mathf.Lerp(0, 0.1f, alphaVal);
-            var geastr = alphaVal + Mathf.Lerp(-0.1f, 0, alphaVal);
+            var fadeEnd = alphaVal + Mathf.Lerp(-0.1f, 0, alphaVal);
 
             float alpha = Mathf.Clamp01(1 - Mathf.InverseLerp(
                                             lerpPos,
-                                            geastr,
+                                            fadeEnd,
                                             1f - order[i] / (float)(meshText.charCount - 1)
                                         ));
 
