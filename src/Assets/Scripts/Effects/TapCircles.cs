@@ -14,8 +14,8 @@ public class TapCircles : MonoBehaviour
         get
         {
             float displayHeight = Screen.height / PixelPerMilimeter;
-            float mmPerInch = (4f / displayHeight);
-            return 2.5f * mmPerInch;
+            float scalePerMillimeter = (4f / displayHeight);
+            return 2.5f * scalePerMillimeter;
         }
     }
 

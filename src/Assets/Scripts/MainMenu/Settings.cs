@@ -548,15 +548,15 @@ public class Settings : MonoBehaviour
 		{
 			languageCount = LanguageSet.ActiveLanguages.Length;
 
-			var safeArea = (languageCount + 0.5f) * buttonHeight;
+			var listHeight = (languageCount + 0.5f) * buttonHeight;
 
-			var halfSafeArea = safeArea * 0.5f;
+			var halfListHeight = listHeight * 0.5f;
 
 			for (var i = 0; i < languageCount; i++)
 			{
 				var newButton = Instantiate(languageReturn.gameObject, languageReturn.transform.parent).GetComponent<Collider>();
 
-				newButton.transform.localPosition = Vector3.up * (halfSafeArea - buttonHeight * i);
+				newButton.transform.localPosition = Vector3.up * (halfListHeight - buttonHeight * i);
 
 				Destroy(newButton.GetComponent<XmlText>());
 
@@ -568,7 +568,7 @@ public class Settings : MonoBehaviour
 				languages.Add(LanguageSet.ActiveLanguages[i]);
 			}
 
-			languageReturn.transform.localPosition = Vector3.up * (halfSafeArea - buttonHeight * (languageCount + 0.5f));
+			languageReturn.transform.localPosition = Vector3.up * (halfListHeight - buttonHeight * (languageCount + 0.5f));
 		}
 
 		StartCoroutine(DelayedPointer());
@@ -601,9 +601,9 @@ public class Settings : MonoBehaviour
 			{
 				var p = languageButtons[k].transform.localPosition;
 				var x = languageButtons[k].GetComponent<TMPro.TextMeshPro>().preferredWidth + 0.5f;
-				var V3 = Vector3.right * x * 0.5f;
-				pos = p - V3;
-				posR = p + V3;
+				var halfWidth = Vector3.right * x * 0.5f;
+				pos = p - halfWidth;
+				posR = p + halfWidth;
 				break;
 			}
 		}
