@@ -28,30 +28,27 @@ public class ClickLid : MonoBehaviour
         if (isClosedforGood == true)
         {
 
-            Quaternion currentRotation1 = transform.rotation;
             float t = speed * Time.deltaTime;
 
-            transform.rotation = Quaternion.RotateTowards(currentRotation1, targetClosed.rotation, t * 10f);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetClosed.rotation, t * 10f);
             GetComponent<Collider>().enabled = false;
         }
 
         if (isOpening == true)
         {
 
-            Quaternion currentRotation1 = transform.rotation;
             float t = speed * Time.deltaTime;
 
-            transform.rotation = Quaternion.RotateTowards(currentRotation1, targetOpen.rotation, t * 10f);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetOpen.rotation, t * 10f);
 
         }
 
         if (isClosing == true)
         {
 
-            Quaternion currentRotation1 = transform.rotation;
             float t = speed * Time.deltaTime;
 
-            transform.rotation = Quaternion.RotateTowards(currentRotation1, targetClosed.rotation, t * 10f);
+            transform.rotation = Quaternion.RotateTowards(transform.rotation, targetClosed.rotation, t * 10f);
 
         }
 

@@ -236,8 +236,7 @@ public class PuppetController : MonoBehaviour
 		var q = Quaternion.AngleAxis(angle, Vector3.up) * Quaternion.AngleAxis(partLerp * bend * -360, Vector3.forward);
 
 		var newVector = q * Vector3.up;
-		var dQ = Quaternion.FromToRotation(Vector3.up, newVector);
-		return dQ;
+		return Quaternion.FromToRotation(Vector3.up, newVector);
 	}
 
 	private IEnumerator PuppetClickAnim()

@@ -3,8 +3,7 @@ using UnityEngine;
 public static class SisterSet {
     public static bool Amalie {
         get {
-            bool ret = PlayerPrefs.GetInt("SisterSet") == 1;
-            return ret;
+            return PlayerPrefs.GetInt("SisterSet") == 1;
         }
         private set => PlayerPrefs.SetInt("SisterSet", value ? 1 : 0);
     }
