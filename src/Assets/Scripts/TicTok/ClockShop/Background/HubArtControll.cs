@@ -122,7 +122,7 @@ public class HubArtControll : QuameVioSingleton<HubArtControll>, IControllLODs
             splooshes.SetActive(sploochesActive);
         }
 
-        Shader.SetGlobalVector(WorldCenter, new Vector4(0, 0, 0, 0));
+        Shader.SetGlobalVector(WorldCenter, Vector4.zero);
     }
 
     static float cloudTime;
