@@ -68,7 +68,7 @@ public class TowerText : MonoBehaviour
 
 		var meshInfo = meshText.cachedMeshInfo;
 		float maxCharRadius = 0;
-		float minDistanceToSource = 0;
+		float maxDistanceToSource = 0;
 
 		// setup per-char pre-calculated values once
 		for (int i = 0; i < meshText.charCount; i++)
@@ -80,7 +80,7 @@ public class TowerText : MonoBehaviour
 			var vi = meshText.charVertIndex[i];
 			charOffets[i] = (vs[vi] + vs[vi + 2]) / 2f;
 			maxCharRadius = Mathf.Max(maxCharRadius, charOffets[i].sqrMagnitude);
-			minDistanceToSource = Mathf.Max(minDistanceToSource, (charOffets[i] - localSource).sqrMagnitude);
+			maxDistanceToSource = Mathf.Max(maxDistanceToSource, (charOffets[i] - localSource).sqrMagnitude);
 		}
 
 		for (int i = 0; i < meshText.charCount; i++)
@@ -89,7 +89,7 @@ public class TowerText : MonoBehaviour
 
 			// 0 for center char, 1 for extreme outer char
 			float charRadiusLerp = charOffets[i].sqrMagnitude / maxCharRadius;
-			float distToSourceLerp = (charOffets[i] - localSource).sqrMagnitude / minDistanceToSource;
+			float distToSourceLerp = (charOffets[i] - localSource).sqrMagnitude / maxDistanceToSource;
 
 			// wiggle max by a number between two values
 			float absAngle = (300f + 300f * charRadiusLerp * 2.4f);

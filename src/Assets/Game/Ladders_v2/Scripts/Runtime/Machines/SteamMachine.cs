@@ -106,8 +106,8 @@ public class SteamMachine : MonoBehaviour {
         Quaternion prev = rot;
         float deg = 0;
         if (running && !touching) {
-            float speed = -runSpeed * Time.deltaTime;
-            Quaternion increment = Quaternion.AngleAxis(speed, Vector3.forward);
+            float angle = -runSpeed * Time.deltaTime;
+            Quaternion increment = Quaternion.AngleAxis(angle, Vector3.forward);
             rot *= increment;
             wheel.rotation = rot;
         } else {

@@ -128,9 +128,9 @@ public class SteamMothText : MonoBehaviour {
 
             Vector3 wordCenter = meshText.wordBounds[wordIndex].center;
 
-            Vector3 mothPoint = transform.InverseTransformPoint(steamMachine.spawnPoint.position);
+            Vector3 steamPoint = transform.InverseTransformPoint(steamMachine.spawnPoint.position);
 
-            Vector3 point = Vector3.Lerp(mothPoint, wordCenter, mix);
+            Vector3 point = Vector3.Lerp(steamPoint, wordCenter, mix);
 
             for (int charIndex = meshText.wordRanges[wordIndex].min; charIndex < meshText.wordRanges[wordIndex].max + 1; charIndex++) {
                 if (!meshText.validChar[charIndex]) continue;
