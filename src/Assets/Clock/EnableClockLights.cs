@@ -18,7 +18,7 @@ public class EnableClockLights : MonoBehaviour
 
 	private void Start()
 	{
-		minScale = new Vector3 (0, 0, 0);
+		minScale = Vector3.zero;
 	}
 
 	public void Set12()

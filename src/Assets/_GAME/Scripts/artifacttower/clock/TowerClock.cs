@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 public class TowerClock : MonoBehaviour
@@ -31,8 +30,8 @@ public class TowerClock : MonoBehaviour
 	{
 		if (!(shadow == null))
 		{
-			shadow.material.SetFloat("_MinuteAngle", handles.minuteHandle.transform.localEulerAngles.z * ((float)Math.PI / 180f));
-			shadow.material.SetFloat("_HourAngle", handles.hourHandle.transform.localEulerAngles.z * ((float)Math.PI / 180f));
+			shadow.material.SetFloat("_MinuteAngle", handles.minuteHandle.transform.localEulerAngles.z * Mathf.Deg2Rad);
+			shadow.material.SetFloat("_HourAngle", handles.hourHandle.transform.localEulerAngles.z * Mathf.Deg2Rad);
 		}
 	}
 }

@@ -32,8 +32,8 @@ public class SteamMachine : MonoBehaviour {
     [Space(10)]
     public GameObject puffPrefab;
     public Transform spawnPoint;
-    readonly GameObject[] puffs = new GameObject[4];
-    public readonly float[] puffLerps = new float[4];
+    readonly GameObject[] puffs = new GameObject[puffCount];
+    public readonly float[] puffLerps = new float[puffCount];
 
     public SMTextManager textMan;
 
@@ -147,7 +147,7 @@ public class SteamMachine : MonoBehaviour {
 
             if (currentSpeedRead > activationSpeed) {
                 activeTime += Time.deltaTime;
-                int index = Mathf.FloorToInt(activeTime / (activationTime / 4)) - 1;
+                int index = Mathf.FloorToInt(activeTime / (activationTime / puffCount)) - 1;
                 if (index >= 0 && index > puffCounter) {
                     puffCounter = index;
                     puffs[puffCounter].SetActive(true);

@@ -465,7 +465,7 @@ public class Generator : MonoBehaviour, IAllowSwiping
 		else
 		{
 			baseLight.color = new Color(1f, 1f, 1f, 1f);
-			topLight.color = new Color(1f, 1f, 1f, 0.4f);
+			topLight.color = new Color(1f, 1f, 1f, topMax);
 			if (playSound)
 			{
 				Singleton<AudioManager>.Instance.TriggerEvent(SwitchingOn_Sound, gameObject);
@@ -564,7 +564,7 @@ public class Generator : MonoBehaviour, IAllowSwiping
 	private IEnumerator MachineTiming()
 	{
 		baseLight.color = new Color(1f, 1f, 1f, 1f);
-		topLight.color = new Color(1f, 1f, 1f, 0.4f);
+		topLight.color = new Color(1f, 1f, 1f, topMax);
 		int currentCodeIndex = codeIndex;
 		float t = 0f;
 		int count = 3;
@@ -572,8 +572,8 @@ public class Generator : MonoBehaviour, IAllowSwiping
 		{
 			t += Time.deltaTime;
 			float lerp = (t - (timing - 3f)) / 3f * 0.9f;
-			baseLight.color = new Color(1f, 1f, 1f, Mathf.Lerp(1f, 0.1f, lerp));
-			topLight.color = new Color(1f, 1f, 1f, Mathf.Lerp(0.4f, 0.02f, lerp));
+			baseLight.color = new Color(1f, 1f, 1f, Mathf.Lerp(1f, baseMin, lerp));
+			topLight.color = new Color(1f, 1f, 1f, Mathf.Lerp(topMax, topMin, lerp));
 			if (Mathf.CeilToInt(timing - t) == count)
 			{
 				Singleton<AudioManager>.Instance.TriggerEvent("gen_countdown", gameObject);
