@@ -9,8 +9,6 @@ public class ChangeVolumeLevels : MonoBehaviour
 
 	public void SetVolume(string whatValue)
 	{
-		float volumeValue = thisSlider.value;
-
 		masterVolume = thisSlider.value;
 
 		AkSoundEngine.SetRTPCValue("MasterVolume", masterVolume);
