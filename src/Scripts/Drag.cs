@@ -38,9 +38,9 @@ public class Drag : MonoBehaviour
                 var targetPos = new Vector3(transform.position.x, transform.position.y + yComp, transform.position.z);
                 transform.position = Vector3.Lerp(transform.position, targetPos, speed * Time.deltaTime);
 
-                var theadethpPos = transform.position;
-                theadethpPos.y = Mathf.Clamp(theadethpPos.y, min, max);
-                transform.position = theadethpPos;
+                var clampedPos = transform.position;
+                clampedPos.y = Mathf.Clamp(clampedPos.y, min, max);
+                transform.position = clampedPos;
             }
         }
 

@@ -28,11 +28,11 @@ public class TextMap : MonoBehaviour {
         }
 
         for (int i = 0; i < count; i++) {
-            int metriIndex = matIndex[i];
+            int materialIndex = matIndex[i];
 
-            Vector3[] sourceVerts = meshInfo[metriIndex].vertices;
+            Vector3[] sourceVerts = meshInfo[materialIndex].vertices;
             int       vertexIndex = vertIndex[i];
-            Vector3[] destVerts   = textInfo.meshInfo[metriIndex].vertices;
+            Vector3[] destVerts   = textInfo.meshInfo[materialIndex].vertices;
 
             Vector3 offset = (sourceVerts[vertexIndex] + sourceVerts[vertexIndex + 2]) / 2;
 
