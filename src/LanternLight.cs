@@ -30,7 +30,7 @@ public class LanternLight : MonoBehaviour
         StartCoroutine(LightAnim(scale1, scale2));
     }
 
-    IEnumerator LightAnim(Vector3 startPos, Vector3 endPos)
+    IEnumerator LightAnim(Vector3 startScale, Vector3 endScale)
     {
         float elapsedTime = 0;
         bool back = false;
@@ -50,7 +50,7 @@ public class LanternLight : MonoBehaviour
                 back = false;
             }
             // Set our scale as a fraction of the distance between the two scales.
-            transform.localScale = Vector3.Lerp(startPos, endPos, fraction);
+            transform.localScale = Vector3.Lerp(startScale, endScale, fraction);
         }
     }
 }

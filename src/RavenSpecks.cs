@@ -116,9 +116,9 @@ public class RavenSpecks : MonoBehaviour
 
 				if (order != int.MinValue)
 				{
-					var raven = Instantiate(specFab, speckGroup, true);
+					var speckObject = Instantiate(specFab, speckGroup, true);
 
-					raven.transform.position = specPos.Z(sR.transform.position.z);
+					speckObject.transform.position = specPos.Z(sR.transform.position.z);
 
 					Color finalColor = new Color(Mathf.Clamp01(1f - Mathf.Pow(1f - mainColor.r, brightness)),
 															Mathf.Clamp01(1f - Mathf.Pow(1f - mainColor.g, brightness)),
@@ -126,7 +126,7 @@ public class RavenSpecks : MonoBehaviour
 														  mainColor.a)
 													  * ambientColor;
 
-					var speck = new RavenSpeck(raven.GetComponent<SpriteRenderer>(), finalColor, sR);
+					var speck = new RavenSpeck(speckObject.GetComponent<SpriteRenderer>(), finalColor, sR);
 					activeSpecs.Add(speck);
 				}
 			}

@@ -86,10 +86,10 @@ public class MeshMatrix : MonoBehaviour
 
 	public Vector3 ToWorldPos(Vector3 pos)
 	{
-		Vector3 flatPos = toDeformLocal.MultiplyPoint3x4(pos);
-		flatPos = inverseDeform.MultiplyPoint3x4(flatPos);
-		flatPos = fromDeformLocal.MultiplyPoint3x4(flatPos);
+		Vector3 worldPos = toDeformLocal.MultiplyPoint3x4(pos);
+		worldPos = inverseDeform.MultiplyPoint3x4(worldPos);
+		worldPos = fromDeformLocal.MultiplyPoint3x4(worldPos);
 
-		return flatPos;
+		return worldPos;
 	}
 }

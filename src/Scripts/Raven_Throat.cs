@@ -33,11 +33,11 @@ public class Raven_Throat : MonoBehaviour
 
 		float beakLerp = (beakControll.localEulerAngles.z / 40f) * 0.5f;
 
-		float g = Mathf.Max(lerp, beakLerp);
+		float featherLerp = Mathf.Max(lerp, beakLerp);
 
 		for (int i = 0; i < feathers.Length; i++)
 		{
-			feathers[i].SetFeather(g);
+			feathers[i].SetFeather(featherLerp);
 		}
 	}
 }
