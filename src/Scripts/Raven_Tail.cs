@@ -17,7 +17,7 @@ public class Raven_Tail : MonoBehaviour
 		offsets = new float[tails.Length];
 		for (int i = 0; i < tails.Length; i++)
 		{
-			offsets[i] = Mathf.PI * 2f * ((float)i / (float)tails.Length);
+			offsets[i] = Mathf.PI * 2f * ((float)i / tails.Length);
 		}
 		animTime = 0f;
 	}
