@@ -70,9 +70,7 @@ public class ClockHandDrag : MonoBehaviour
 			handPlane.Raycast(cameraRay, out rayDistance);
 
 			var worldPositionOnRayPlane = cameraRay.origin + cameraRay.direction * rayDistance;
-            var dirFromPivotCenter = (worldPositionOnRayPlane - minuteHand.position).normalized;
-
-            return dirFromPivotCenter;
+            return (worldPositionOnRayPlane - minuteHand.position).normalized;
         }
 	}
 }

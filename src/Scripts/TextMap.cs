@@ -41,8 +41,7 @@ public class TextMap : MonoBehaviour {
             }
 
             Placement      place   = sphereMap.MapThis(offset);
-            Quaternion     rot = place.rot;
-            Matrix4x4 matrix = Matrix4x4.TRS(place.pos - offset, rot, Vector3.one);
+            Matrix4x4 matrix = Matrix4x4.TRS(place.pos - offset, place.rot, Vector3.one);
 
             for (var v = vertexIndex+0; v < vertexIndex + 4; v++) {
                 destVerts[v] = matrix.MultiplyPoint3x4(destVerts[v]) + offset;

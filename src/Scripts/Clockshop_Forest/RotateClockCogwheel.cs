@@ -101,9 +101,7 @@ public class RotateClockCogwheel : MonoBehaviour
     private float SnapAngle(float snapThis, int divider)
     {
         float interval = 360f / divider;
-        float ret = Mathf.Round(snapThis / interval) * interval;
-
-        return ret;
+        return Mathf.Round(snapThis / interval) * interval;
     }
 
     private void LateUpdate()

@@ -71,9 +71,7 @@ public class RotateParalute : MonoBehaviour
     private float SnapAngle(float snapThis, int divider)
     {
         float interval = 360f / divider;
-        float ret = Mathf.Round(snapThis / interval) * interval;
-
-        return ret;
+        return Mathf.Round(snapThis / interval) * interval;
     }
 
     System.Collections.IEnumerator SnapAnimation()

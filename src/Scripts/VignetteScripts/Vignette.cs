@@ -90,8 +90,7 @@ public class Vignette : QuameVioSingleton<Vignette> {
         // bones
         Matrix4x4[] matrices = new Matrix4x4[3];
         for (int i = 0; i < 3; i++) {
-            Transform op = radii[i];
-            matrices[i] = op.worldToLocalMatrix * gameObject.transform.localToWorldMatrix;
+            matrices[i] = radii[i].worldToLocalMatrix * gameObject.transform.localToWorldMatrix;
         }
 
         // set bone weights
