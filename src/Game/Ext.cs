@@ -20,6 +20,6 @@ public static class Ext
 
     private static float SmoothStep(float t)
     {
-        return Mathf.Sin(-1.57079637f + t * 3.14159274f);
+        return Mathf.Sin(-Mathf.PI / 2f + t * Mathf.PI);
     }
 }

@@ -68,8 +68,8 @@ public class TreeAnimator : QuameVioSingleton<TreeAnimator> {
             }
         }
 
-        segments = new TreeSegment[24];
-        for (int s = 0; s < 24; s++) {
+        segments = new TreeSegment[HubSegmentManager.segmentCount];
+        for (int s = 0; s < HubSegmentManager.segmentCount; s++) {
             segments[s] = new TreeSegment();
         }
 

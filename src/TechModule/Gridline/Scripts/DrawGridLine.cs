@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class DrawGridLine : MonoBehaviour
 {
-    static Vector2 startPos = new Vector2(0, 0);
+    static Vector2 startPos = Vector2.zero;
     public Vector2 pos = startPos;
     public GridManager gridManager;
     const int Height = 6;
@@ -81,7 +81,7 @@ public class DrawGridLine : MonoBehaviour
 
         if (line == null) createLine();
 
-        ((Renderer)line).sortingOrder = sortOrder;
+        line.sortingOrder = sortOrder;
         Vector3 dir = (train.transform.position - prevPos).normalized;
 
         line.SetPosition(0, prevPos + dir * -0.15f * 0.5f);
@@ -99,13 +99,13 @@ public class DrawGridLine : MonoBehaviour
     {
         var obj = new GameObject("Line" + currLines);
         line = obj.AddComponent<LineRenderer>();
-        ((Renderer)line).sortingOrder = sortOrder;
-        ((Renderer)line).material = material;
-        ((Component)line).tag = "Line";
+        line.sortingOrder = sortOrder;
+        line.material = material;
+        line.tag = "Line";
         line.SetVertexCount(2);
         line.SetWidth(0.15f, 0.15f);
         line.useWorldSpace = true;
-        ((Component) line).transform.SetParent(this.transform);
+        line.transform.SetParent(this.transform);
     }
 
     private static int GetIndex(Vector2 Coord)

@@ -18,8 +18,8 @@ public class wavecube : MonoBehaviour
 		for (int i = 0; i < cubes.Length; i++)
 		{
 			Vector3 position = cubes[i].transform.position;
-			float amplitude = amount * ((float)i / (float)cubes.Length);
-			cubes[i].transform.position = new Vector3(position.x, Mathf.Sin(animTime + (float)i * timeShift) * amplitude, position.z);
+			float amplitude = amount * ((float)i / cubes.Length);
+			cubes[i].transform.position = new Vector3(position.x, Mathf.Sin(animTime + i * timeShift) * amplitude, position.z);
 		}
 	}
 }
