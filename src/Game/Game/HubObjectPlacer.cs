@@ -52,8 +52,7 @@ public class HubObjectPlacer : QuameVioSingleton<HubObjectPlacer>
 
     private static string ColorToHex(Color32 color)
     {
-        string hex = color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     private static void DebugLogSpawnType(PlacementType placementType)

@@ -23,9 +23,7 @@ public class FadeToBlack : MonoBehaviour
 
     private void Start()
     {
-        float temp = new float();
-        temp = 0;
-        spriteColor.a = temp;
+        spriteColor.a = 0;
         sprite.color = spriteColor;
     }
 

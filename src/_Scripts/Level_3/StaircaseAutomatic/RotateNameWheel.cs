@@ -88,9 +88,8 @@ public class RotateNameWheel : MonoBehaviour
 
 	private static float SnapAngle(float snapThis, int divider)
 	{
-		float num = 360f / divider;
-		float result = Mathf.Round(snapThis / num) * num;
-		return result;
+		float snapVal = 360f / divider;
+		return Mathf.Round(snapThis / snapVal) * snapVal;
 	}
 
 	private System.Collections.IEnumerator SnapAnimation(float addAngle)

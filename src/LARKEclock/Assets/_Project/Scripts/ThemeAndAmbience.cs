@@ -11,9 +11,7 @@ public class ThemeAndAmbience : QuameVioSingleton<ThemeAndAmbience>
 
     private void OnEnable()
     {
-        DateTime dateTime = new DateTime();
-        dateTime = DateTime.Now;
-        hour = dateTime.Hour;
+        hour = DateTime.Now.Hour;
     }
 
     private void Update()
