@@ -65,8 +65,8 @@ public class GetTicketKey : TapUpCollider
         bool openedUp = MachineListener.OpenedUp;
         bool PlayerGotIt = FoundTicketBoothButton;
 
-        bool allthesethings = openedUp && !PlayerGotIt;
+        bool canTake = openedUp && !PlayerGotIt;
 
-        myCollider.enabled = allthesethings;
+        myCollider.enabled = canTake;
     }
 }
