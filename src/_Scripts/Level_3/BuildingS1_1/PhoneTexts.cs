@@ -17,7 +17,7 @@ public class PhoneTexts : MonoBehaviour
 	private string sequence;
 	private readonly List<FloatyText> floatyTexts = new List<FloatyText>();
 	private readonly Dictionary<char, int> symbolMap = new Dictionary<char, int>();
-	private float diameter, jumbleness, vanish, vis;
+	private float circumference, jumbleness, vanish, vis;
 
 	private static readonly Dictionary<char, string> xmlChar = new Dictionary<char, string>()
 	{
@@ -49,7 +49,7 @@ public class PhoneTexts : MonoBehaviour
 
 		Vector3 pivotPos = pivot.position;
 		Vector3 pivotDist = group.position - pivotPos;
-		diameter = 2f * pivotDist.magnitude * Mathf.PI;
+		circumference = 2f * pivotDist.magnitude * Mathf.PI;
 		for (int i = 0; i < buttonSymbols.Length; i++)
 		{
 			symbolMap.Add(buttonSymbols[i], i);
@@ -124,7 +124,7 @@ public class PhoneTexts : MonoBehaviour
 		{
 			height += floatyTexts[symbolMap[sequence[i]]].height;
 		}
-		animAngle = height / diameter * 360 * 0.5f;
+		animAngle = height / circumference * 360 * 0.5f;
 	}
 
 	private void Update()
@@ -135,7 +135,7 @@ public class PhoneTexts : MonoBehaviour
 			totalHeight += floatyTexts[symbolMap[sequence[i]]].height;
 		}
 
-		animAngle = Mathf.Lerp(animAngle, totalHeight / diameter * (360 * 0.5f), Time.deltaTime * 3f);
+		animAngle = Mathf.Lerp(animAngle, totalHeight / circumference * (360 * 0.5f), Time.deltaTime * 3f);
 
 		float height = totalHeight * 0.5f;
 
@@ -152,7 +152,7 @@ public class PhoneTexts : MonoBehaviour
 		private readonly Transform textTrans, blobTrans;
 		public readonly float height;
 		private readonly Vector3 pivot, pointer, center, sourceDir, rotator;
-		private readonly float diameter;
+		private readonly float circumference;
 		private readonly Quaternion pointerRot;
 		private float phoneAnim, startTime;
 		private float extraJumble, myVis;
@@ -173,7 +173,7 @@ public class PhoneTexts : MonoBehaviour
 			this.pointer = pointer;
 			this.rotator = textTrans.InverseTransformPoint(rotator);
 			pointerRot = Quaternion.FromToRotation(Vector3.right, pointer);
-			diameter = 2f * pointer.magnitude * Mathf.PI;
+			circumference = 2f * pointer.magnitude * Mathf.PI;
 			this.run = run;
 
 			SetActive(false);
@@ -241,7 +241,7 @@ public class PhoneTexts : MonoBehaviour
 			yPos -= height * 0.5f;
 
 			float lerp = Mathf.InverseLerp(totalHeight * 0.5f, totalHeight * -0.5f, yPos);
-			float newAngle = -360f * (totalHeight / diameter) * lerp;
+			float newAngle = -360f * (totalHeight / circumference) * lerp;
 			Quaternion rot = Quaternion.AngleAxis(newAngle + animAngle, Vector3.forward);
 			Quaternion finalRot = pointerRot * rot;
 			Vector3 newPos = pivot + rot * pointer;
