@@ -47,8 +47,8 @@ public class HubSegmentManager : QuameVioSingleton<HubSegmentManager> {
             bool shouldBeActive = IsVisible( t, currentSegment ) && ToggleHubItems.show;
             if ( activeSegments[t] != shouldBeActive ) {
                 activeSegments[t] = shouldBeActive;
-                int count2 = segments[t].Count;
-                for ( int c = 0 ; c < count2 ; c++ ) {
+                int count = segments[t].Count;
+                for ( int c = 0 ; c < count ; c++ ) {
                     segments[t][c].SetActive( shouldBeActive );
                 }
             }

@@ -19,8 +19,8 @@ public class WindAndForce : QuameVioSingleton<WindAndForce> {
 
     private void Update()
     {
-        float smoothAngle = clock.MinuteAngle;
-        float diff = smoothAngle - oldAngle;
+        float minuteAngle = clock.MinuteAngle;
+        float diff = minuteAngle - oldAngle;
 
         if (Mathf.Abs(diff) > 60 * 36) {
             if (clock.minuteAngle > 60 * 36) {

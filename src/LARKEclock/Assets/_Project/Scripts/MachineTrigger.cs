@@ -4,12 +4,12 @@ public class MachineTrigger : MonoBehaviour {
 
     public MachineListener machineListener;
 
-    void OnTriggerEnter(Collider object1)
+    void OnTriggerEnter(Collider other)
     {
         machineListener.AddInt();
     }
 
-    void OnTriggerExit(Collider object1)
+    void OnTriggerExit(Collider other)
     {
         machineListener.RemoveInt();
     }
