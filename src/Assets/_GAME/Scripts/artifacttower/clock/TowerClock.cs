@@ -21,7 +21,7 @@ public class TowerClock : MonoBehaviour
 		{
 			totalMinutes = Mathf.FloorToInt(Time.realtimeSinceStartup);
 		}
-		float hours = Mathf.Floor((float)totalMinutes / 60f);
+		float hours = Mathf.Floor(totalMinutes / 60f);
 		float minutes = totalMinutes % 60;
 		clock.SetTime(new Clock.Time(hours, minutes));
 	}

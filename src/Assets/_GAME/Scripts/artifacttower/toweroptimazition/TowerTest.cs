@@ -25,7 +25,7 @@ public class TowerTest : MonoBehaviour
 		extendList.Clear();
 		for (int j = 0; j < height; j++)
 		{
-			extendList.Add(Object.Instantiate(extend, base.transform.TransformPoint(Vector3.up * (19.54f + extendHeight * (float)j)), extend.rotation).transform);
+			extendList.Add(Object.Instantiate(extend, base.transform.TransformPoint(Vector3.up * (19.54f + extendHeight * j)), extend.rotation).transform);
 		}
 	}
 

@@ -320,7 +320,7 @@ public class Generator : MonoBehaviour, IAllowSwiping
 		}
 		if (codeIndex >= code.Length || buttonSymbols[pressedIndex] == code[codeIndex] || (Application.isEditor && Input.GetKey(KeyCode.LeftShift)))
 		{
-			wheel.SetSpeed((float)(codeIndex + 1) / (float)(code.Length - 1));
+			wheel.SetSpeed((float)(codeIndex + 1) / (code.Length - 1));
 			if (!won)
 			{
 				codeIndex++;
@@ -470,7 +470,7 @@ public class Generator : MonoBehaviour, IAllowSwiping
 			{
 				Singleton<AudioManager>.Instance.TriggerEvent(SwitchingOn_Sound, gameObject);
 			}
-			wheel.SetSpeed((float)(codeIndex + 1) / (float)(code.Length - 1));
+			wheel.SetSpeed((float)(codeIndex + 1) / (code.Length - 1));
 			RandomButtons();
 			StartCoroutine(StartUp());
 		}
